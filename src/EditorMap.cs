@@ -247,6 +247,7 @@ public class EditorMap : Singleton<EditorMap>
         m_currentLoadedLevel.name = m_strLevelName;
 
         string levelName = LEVEL_DIR + m_strLevelName + ".asset";
+        UnityEditor.AssetDatabase.CreateAsset(m_currentLoadedLevel, levelName);
     }
 
     /// <summary>

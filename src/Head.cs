@@ -340,14 +340,14 @@ public class Head : MonoBehaviour
                     // Links are refreshed before a new trail is requested, so the direction just
                     // left gives back its unfinished trail.
                     RefreshLinks();
-                    MelriNor.Tuple<TileConnection, TileController> p_lTuple = GetConnectionIfPossibleToMove(pDir);
-                    if (p_lTuple == null || p_lTuple.first == null)
+                    MelriNor.Tuple<TileConnection, TileController> p_lTupleMove = GetConnectionIfPossibleToMove(pDir);
+                    if (p_lTupleMove == null || p_lTupleMove.first == null)
                     {
                         DenyMovement(pDir);
                     }
                     else
                     {
-                        m_currentTrail = p_lTuple.first;
+                        m_currentTrail = p_lTupleMove.first;
                         m_currentDirection = pDir;
                         m_eState = eState.eMoving;
                     }

@@ -261,7 +261,7 @@ public class TileController : MonoBehaviour {
 
 	public TileController GetTargetTileForDir(Point2D direction) {
 		TileController target = null;
-		s_mapController.CanMoveFromInDirection(m_position, direction, out target);
+		s_mapController.CanMoveFromInDirection(m_position, direction, ref target);
 
 		return target;
 	}
@@ -274,8 +274,8 @@ public class TileController : MonoBehaviour {
 	public MelriNor.Tuple<TileConnection, TileController> GetConnectionIfPossibleToMove(Point2D direction) {
 		TileConnection connectToUse = null;
 
-		TileController target;
-		if (s_mapController.CanMoveFromInDirection(m_position, direction, out target)) {
+		TileController target = null;
+		if (s_mapController.CanMoveFromInDirection(m_position, direction, ref target)) {
 			foreach (TileConnection conn in m_connectionList) {
 				if (conn.isReady && !conn.m_bIsDogTrajectory) {
 					connectToUse = conn;
