@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.Time (Unity engine): a fixed simulated step per frame (Host.FrameTime), so runs are repeatable.
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time => Host.s_time;
+		public static float unscaledTime => Host.s_time;
+		public static float deltaTime => Host.FrameTime;
+		public static float unscaledDeltaTime => Host.FrameTime;
+		public static float fixedDeltaTime => Host.FrameTime;
+		public static float realtimeSinceStartup => Host.s_time;
+		public static float timeSinceLevelLoad => Host.s_time;
+		public static int frameCount => Host.s_frame;
+		public static float timeScale { get; set; } = 1;
+	}
+}
