@@ -59,13 +59,12 @@ public class AppodealAdsService : IAdService, IInterstitialAdListener, IRewarded
 
     public bool ShowIntestitialAd()
     {
-        return true;
+        return Appodeal.show(Appodeal.INTERSTITIAL);
     }
 
     public bool ShowRewardedVideo()
     {
-        return true;
-        
+        return Appodeal.show(Appodeal.REWARDED_VIDEO);
     }
 
     public void HideRewardedVideo()

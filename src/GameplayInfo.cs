@@ -181,7 +181,7 @@ public class GameplayInfo : Singleton<GameplayInfo>
             m_save.m_nAvailableCoins += m_coinsWonThisLevel;
         }
 
-        int numLevelsPlayedBefore = m_save.GetPlayedLevels();
+        int numLevelsPlayedBefore = m_save.GetLevelsPlayed();
         m_save.SetLevelPlayedCurrentPackage(m_nCurrentLevel);
         m_save.SetMaxLevelPlayedLastPackage(m_nCurrentLevel + 1);
 
@@ -203,7 +203,7 @@ public class GameplayInfo : Singleton<GameplayInfo>
             MainAnalyticsService.StaticReportEvent("onboarding_completed");
         }
 
-        int numLevelsPlayedAfter = m_save.GetPlayedLevels();
+        int numLevelsPlayedAfter = m_save.GetLevelsPlayed();
         if (numLevelsPlayedAfter != numLevelsPlayedBefore)
         {
             if (numLevelsPlayedAfter < 100 || numLevelsPlayedAfter % 5 == 0)

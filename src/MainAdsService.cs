@@ -72,6 +72,32 @@ public class MainAdsService : IAdService
     }
 
     /// <summary>
+    /// Shows through the first child that has one ready, and starts the ad gap again.
+    /// </summary>
+    public bool ShowIntestitialAd()
+    {
+        foreach (var service in services)
+        {
+            if (service.IsInterstialAdReady() && service.ShowIntestitialAd())
+            {
+                m_fLastAdShowTime = Time.realtimeSinceStartup;
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public bool ShowRewardedVideo()
+    {
+        foreach (var service in services)
+        {
+            if (service.IsRewardedVideoReady() && service.ShowRewardedVideo())
+                return true;
+        }
+        return false;
+    }
+
+    /// <summary>
     /// Rewarded videos are not held back by the ad gap.
     /// </summary>
     public bool IsRewardedVideoReady()

@@ -1,0 +1,118 @@
+using DG.Tweening;
+using MelriNor;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// The in-game HUD: level number, coins, and the reload, hint and next buttons, which hand their
+/// presses to the callbacks given in Initialize. The buttons are off while the level is not
+/// playable (spawning a new level, the end-of-level animation, a collision).
+/// </summary>
+public class HudController : MonoBehaviour
+{
+	public Text m_levelText;
+	public Text m_coinsText;
+	public Button m_reloadButton;
+	public Button m_hintButton;
+	public Button m_nextButton;
+
+	// The GameplayInfo the coins callback is registered with, to unregister from it.
+	private GameplayInfo m_info;
+
+	public void Initialize(UnityAction onNextLevel, UnityAction onReload, UnityAction onHint)
+	{
+		Wire(m_reloadButton, onReload);
+		Wire(m_nextButton, onNextLevel);
+		Wire(m_hintButton, () =>
+		{
+			// The hint service is switched first: the callback reads its new state.
+			MapController.Instance.m_hintService.SwitchEnabled();
+			MainAnalyticsService.StaticReportEvent(MileFen.HINTS_BUTTON_CLICKED);
+			if (onHint != null)
+				onHint();
+		});
+
+		if (m_info == null)
+		{
+			m_info = GameplayInfo.Instance;
+			m_info.RegisterCoinsChanged(OnCoinsChanged);
+		}
+
+		OnCoinsChanged(m_info.m_save.m_nAvailableCoins);
+		UpdateLevelText();
+		// Off until the level has spawned (OnGameStarted).
+		SetButtonsInteractable(false);
+	}
+
+	private static void Wire(Button button, UnityAction onPress)
+	{
+		if (button == null)
+			return;
+
+		button.onClick.RemoveAllListeners();
+		if (onPress != null)
+			button.onClick.AddListener(onPress);
+	}
+
+	private void OnCoinsChanged(ulong nCoins)
+	{
+		if (m_coinsText != null)
+			m_coinsText.text = nCoins.ToString();
+	}
+
+	private void UpdateLevelText()
+	{
+		if (m_levelText != null)
+			m_levelText.text = GameplayInfo.Instance.GetDisplayCurrentLevelNo().ToString();
+	}
+
+	private void SetButtonsInteractable(bool bInteractable)
+	{
+		foreach (Button button in new[] { m_reloadButton, m_hintButton, m_nextButton })
+		{
+			if (button != null)
+				button.interactable = bInteractable;
+		}
+	}
+
+	public void OnGameStarted()
+	{
+		UpdateLevelText();
+		SetButtonsInteractable(true);
+	}
+
+	public void OnStartNewLevel()
+	{
+		UpdateLevelText();
+		SetButtonsInteractable(false);
+	}
+
+	public void OnReload()
+	{
+		UpdateLevelText();
+		SetButtonsInteractable(true);
+	}
+
+	public void OnEndLevel()
+	{
+		SetButtonsInteractable(false);
+	}
+
+	public void OnCollisionStarted()
+	{
+		SetButtonsInteractable(false);
+	}
+
+	public void ShakeAnim()
+	{
+		transform.DOKill(true);
+		transform.DOShakePosition(Constants.COLLISION_EXPLOSIION_DURATION, 0.1f);
+	}
+
+	void OnDestroy()
+	{
+		if (m_info != null)
+			m_info.UnregisterCoinsChanged(OnCoinsChanged);
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine.Events;
+
+/// <summary>
+/// A message with up to two buttons: "Close" (shown when bShowClose; its label is strButtonKey, or
+/// "NO" when null) calls onAction, and "Yes" (shown when bShowYes) calls onOtherAction.
+/// </summary>
+public class MessageWindow : Window
+{
+	public TextLocalization m_messageText;
+
+	public void Initialize(string strMessageKey, bool bShowClose, bool bShowYes, UnityAction onAction, string strButtonKey, UnityAction onOtherAction)
+	{
+		m_onClose = onAction;
+		m_messageText = AddText("Message", strMessageKey);
+
+		if (bShowClose)
+			AddButton("Close", strButtonKey ?? "NO", () => Close(onAction));
+
+		if (bShowYes)
+			AddButton("Yes", "YES", () => Close(onOtherAction));
+	}
+}
