@@ -413,7 +413,8 @@ public class GameController : Singleton<GameController>
 
 	void OnRevive()
 	{
-
+		Singleton<GameplayInfo>.Instance.FullyChargeShield();
+		OnReload();
 	}
 
 	void OnLevelFailed(GameObject head, bool bIsBomb)

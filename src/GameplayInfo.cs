@@ -52,7 +52,7 @@ public class GameplayInfo : Singleton<GameplayInfo>
 
         m_nCurrentPackageContainer = 0;
         m_nCurrentLevelObjectContainer = m_save.m_nLastPackagePlayed;
-        m_nCurrentLevel = m_save.GetLastLevelPlayedFromPackage(m_nCurrentLevelObjectContainer);
+        m_nCurrentLevel = Mathf.Min(m_save.GetLastLevelPlayedFromPackage(m_nCurrentLevelObjectContainer), m_packageContainer[m_nCurrentPackageContainer].m_packages[m_nCurrentLevelObjectContainer].m_levelObjects.Count - 1);
 
         if (m_save.m_nCurrentCustomizableEl == -1)
         {

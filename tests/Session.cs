@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A run of the start program inside the test: a fresh save folder and settings, the scenes that the
+/// start program builds, and its typed commands.
+/// </summary>
+public class Session : IDisposable
+{
+	static readonly string[] s_settings = { "REMOTE_CONFIG", "DYNAMIC_LINK", "FB_DEFERRED_LINK", "LANG" };
+
+	public readonly string m_strDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+	public Session()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(dir, "Assets", "Resources")))
+			dir = Path.GetDirectoryName(dir);
+		Directory.SetCurrentDirectory(dir);
+		foreach (string setting in s_settings)
+			Environment.SetEnvironmentVariable(setting, null);
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", m_strDataPath);
+	}
+
+	/// <summary>Starts "game" or "editor" as `dotnet run --project example -- MODE` does.</summary>
+	public Session Start(string mode = "game")
+	{
+		Commands.Start(mode);
+		return this;
+	}
+
+	/// <summary>Runs typed commands, one a line.</summary>
+	public Session Run(params string[] lines)
+	{
+		foreach (string line in lines)
+			Commands.Run(line);
+		return this;
+	}
+
+	public List<string> Lines => Host.s_lines;
+
+	public List<string> Show() => Host.Show().ToList();
+
+	public bool Logged(string text) => Host.s_lines.Any(l => l.Contains(text));
+
+	public int Count(string text) => Host.s_lines.Count(l => l.Contains(text));
+
+	public void AssertNoErrors() => Assert.DoesNotContain(Host.s_lines, l => l.StartsWith("Error:") || l.StartsWith("Exception:"));
+
+	public void Dispose()
+	{
+		Host.Reset();
+		if (Directory.Exists(m_strDataPath))
+			Directory.Delete(m_strDataPath, true);
+	}
+}
