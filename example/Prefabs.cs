@@ -66,7 +66,7 @@ public static partial class Scenes
 		config.m_headPrefab = HeadPrefab();
 		config.m_hintPrefab = HintPrefab();
 		config.m_fireballPrefab = Ball<FireballElement>("Fireball");
-		config.m_eyeBallPrefab = Ball<EyeBall>("EyeBall");
+		config.m_eyeBallPrefab = Ball<EyeBall>("EyeBall", "ball_eye");
 		DiscoBall disco = Ball<DiscoBall>("DiscoBall");
 		disco.m_starAnim = Child("Stars", disco.transform).AddComponent<ParticleSystem>();
 		config.m_discoBallPrefab = disco;
@@ -160,12 +160,12 @@ public static partial class Scenes
 		return hint;
 	}
 
-	static T Ball<T>(string name) where T : FireballElement
+	static T Ball<T>(string name, string sprite = "ball") where T : FireballElement
 	{
 		GameObject root = Host.NewPrefab(name);
 		T ball = root.AddComponent<T>();
-		ball.m_baseSprite = SpriteChild("Base", root.transform, "ball", -0.3f);
-		ball.m_glowSprite = SpriteChild("Glow", root.transform, "ball_glow", -0.25f);
+		ball.m_baseSprite = SpriteChild("Base", root.transform, sprite, -0.3f);
+		ball.m_glowSprite = SpriteChild("Glow", root.transform, sprite + "_glow", -0.25f);
 		return ball;
 	}
 

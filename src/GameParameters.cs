@@ -96,8 +96,9 @@ public class GameParameters : ScriptableObject
 			m_nFirstBallReward = 0;
 
 		// The ads service keeps its own copy of the rate, so a new value must be pushed to it
-		// explicitly.
-		if (GameController.Instance)
+		// explicitly. At start-up the values are activated before the ads service exists, and it
+		// then reads m_nAdRate itself.
+		if (GameController.Instance && GameController.Instance.m_adsService != null)
 			GameController.Instance.m_adsService.SetAdRate(m_nAdRate);
 	}
 }
