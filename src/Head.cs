@@ -604,9 +604,9 @@ public class Head : MonoBehaviour
         }
         else // if undoing
         {
-            // Direction from the tile returned to toward the tile left; the trail on that side of
-            // the returned-to tile is hidden.
-            Point2D pDir = Point2D.QuantifyVector(moveTo.transform.position, previous.transform.position, typeof(Direction));
+            // The direction of the move being undone (dir is its opposite); the trail on that side
+            // of the returned-to tile is hidden, also when the tile left is a teleport's exit.
+            Point2D pDir = dir.Opposite();
             m_eState = eState.eIdle;
             m_currentDirection = Point2D.zero;
             m_bIsHeadMoving = false;

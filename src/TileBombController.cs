@@ -46,10 +46,13 @@ public class TileBombController : TileController
     {
         base.OnReload();
 
-        // DisableBomb may have swapped in the lit sprite. Restore the normal one.
+        // DisableBomb may have swapped in the lit sprite. Restore the normal one, and the number
+        // that ExplodeWithShield faded out.
         if (m_bBombDisabled)
         {
             m_tileSprite.sprite = m_tileTypeConfig.m_sprite;
+            m_numberSprite.DOFade(1.0f, 0.0f);
+            m_number2Sprite.DOFade(1.0f, 0.0f);
         }
 
         m_bBombDisabled = false;
