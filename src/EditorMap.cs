@@ -587,7 +587,7 @@ public class EditorMap : Singleton<EditorMap>
             tile.Visit(false);
         }
 
-        m_editorHeads[m_nCurrentEnemyPatrol].OnHeadDeselected();
+        m_editorHeads[m_nSelectedHead].OnHeadDeselected();
         m_bSelectHead = true;
 
         if (m_currentLoadedLevel != null)
