@@ -250,6 +250,7 @@ public class GameplayInfo : Singleton<GameplayInfo>
             else
             {
                 m_save.m_bGameplayFinished = true;
+                --m_nCurrentLevel;
 
                 WindowFactory.CreateAndShowMessageWindow("END_GAME", true, false, Singleton<GameController>.Instance.GoToPackagesMenu, "close");
 

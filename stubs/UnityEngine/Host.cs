@@ -228,7 +228,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The stand-in for the screen: one line per active GameObject (path, world position,
-		/// sprite name and alpha, text, button state).</summary>
+		/// sprite name and alpha, text, button state, UI image sprite).</summary>
 		public static IEnumerable<string> Show()
 		{
 			var lines = new List<string>();
@@ -252,6 +252,8 @@ namespace UnityEngine
 			if (text != null) line += $" [text=\"{(text.text ?? "").Replace("\n", "\\n")}\"]";
 			var button = go.GetComponent<Button>();
 			if (button != null) line += $" [button={(button.interactable && button.enabled ? "on" : "off")}]";
+			var image = go.GetComponent<Image>();
+			if (image != null && image.sprite != null) line += $" [image={image.sprite.name}]";
 			lines.Add(line);
 			foreach (Transform c in t.m_children.ToList()) ShowTree(c, path + "/", lines);
 		}
