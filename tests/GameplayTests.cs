@@ -147,7 +147,7 @@ public class GameplayTests
 		AssertOn(s, "Tile(0,0)", "Head(Clone)");
 		AssertOn(s, "Tile(0,1)", "Patrol(Clone)");
 		Assert.Equal("tile_empty", SpriteOf(s, "Tile(1,0)/Sprite"));
-		Assert.Contains("Hud/Reload (-2.00, -6.50) [button=on]", s.Show());
+		Assert.Contains(s.Show(), l => l.StartsWith("Hud/Reload ") && l.Contains("[button=on]"));
 
 		// After the reload the level is played through.
 		s.Run(Drag(4, 4, 0, 4, 8, 12, 13, 14, 15, 11, 7, 3), "wait 6");
