@@ -72,7 +72,8 @@ public class CrossPromo : Singleton<CrossPromo>
             PrepareAndSendRequestForAvailablePromo();
         } else {
             // Turning the promo off remotely drops the ready promotion at once, so CrossPromoModel
-            // stops offering it.
+            // stops offering it. A download still running for the pick is stopped with it.
+            StopAllCoroutines();
             m_randomedData = null;
             m_dataInUse     = null;
             m_bIsReady      = false;

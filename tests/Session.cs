@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -29,8 +30,22 @@ public class Session : IDisposable
 	/// <summary>Starts "game" or "editor" as `dotnet run --project example -- MODE` does.</summary>
 	public Session Start(string mode = "game")
 	{
+		ResetGameStatics();
 		Commands.Start(mode);
 		return this;
+	}
+
+	/// <summary>A start is a new process: the game's static fields (handlers, error flags, instances)
+	/// start over, as their initializers set them, instead of carrying over from an earlier start.</summary>
+	static void ResetGameStatics()
+	{
+		foreach (Type type in typeof(GameController).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!field.IsLiteral && !field.IsInitOnly)
+					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+			type.TypeInitializer?.Invoke(null, null);
+		}
 	}
 
 	/// <summary>Runs typed commands, one a line.</summary>
