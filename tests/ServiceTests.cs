@@ -139,6 +139,10 @@ public class ServiceTests
 			// A zero step and an out-of-range ball fall back; an absent key keeps the asset value.
 			Assert.Equal((1, 0, 4), (p.m_nScoreRewardStep, p.m_nFirstBallReward, p.m_nLVLShowBundleOffer));
 			s.AssertNoErrors();
+
+			// The same values, fetched again, keep the game tuned on every later launch.
+			s.Start();
+			Assert.Equal(0, Parameters().m_nAdFreeMaxLevel);
 		}
 		finally
 		{

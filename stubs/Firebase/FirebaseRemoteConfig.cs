@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -79,13 +78,14 @@ namespace Firebase.RemoteConfig
 		{
 			lock (s_lock)
 			{
-				Dictionary<string, string> active = Active();
+				// A fetch not yet activated is what is new; activating it uses it up.
 				Dictionary<string, string> fetched = Read(c_fetchedFile);
-				bool changed = fetched != null && (fetched.Count != active.Count || fetched.Any(kv => !active.TryGetValue(kv.Key, out string v) || v != kv.Value));
+				bool changed = fetched != null;
 				if (changed)
 				{
 					s_active = fetched;
 					Write(c_activeFile, fetched);
+					File.Delete(Path.Combine(Application.persistentDataPath, c_fetchedFile));
 				}
 				Host.Print("[RemoteConfig] ActivateFetched " + (changed ? "true" : "false"));
 				return changed;
