@@ -11,9 +11,20 @@ public class ButtonOnPressCallParent : MonoBehaviour
 
 	public void Initialize(UnityAction onPress)
 	{
-		m_button.onClick.RemoveAllListeners();
+		Wire(m_button, onPress);
+	}
+
+	/// <summary>
+	/// Hands a button's press to onPress alone (none when null); a missing button is left alone.
+	/// </summary>
+	public static void Wire(Button button, UnityAction onPress)
+	{
+		if (button == null)
+			return;
+
+		button.onClick.RemoveAllListeners();
 		if (onPress != null)
-			m_button.onClick.AddListener(onPress);
+			button.onClick.AddListener(onPress);
 	}
 
 	public void DisableInteraction()

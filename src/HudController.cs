@@ -22,9 +22,9 @@ public class HudController : MonoBehaviour
 
 	public void Initialize(UnityAction onNextLevel, UnityAction onReload, UnityAction onHint)
 	{
-		Wire(m_reloadButton, onReload);
-		Wire(m_nextButton, onNextLevel);
-		Wire(m_hintButton, () =>
+		ButtonOnPressCallParent.Wire(m_reloadButton, onReload);
+		ButtonOnPressCallParent.Wire(m_nextButton, onNextLevel);
+		ButtonOnPressCallParent.Wire(m_hintButton, () =>
 		{
 			// The hint service is switched first: the callback reads its new state.
 			MapController.Instance.m_hintService.SwitchEnabled();
@@ -43,16 +43,6 @@ public class HudController : MonoBehaviour
 		UpdateLevelText();
 		// Off until the level has spawned (OnGameStarted).
 		SetButtonsInteractable(false);
-	}
-
-	private static void Wire(Button button, UnityAction onPress)
-	{
-		if (button == null)
-			return;
-
-		button.onClick.RemoveAllListeners();
-		if (onPress != null)
-			button.onClick.AddListener(onPress);
 	}
 
 	private void OnCoinsChanged(ulong nCoins)

@@ -29,12 +29,7 @@ public class LevelsMenu : MonoBehaviour
 			element.Initialize(i, (i + 1).ToString(), i == nFurthest, i > nFurthest);
 		}
 
-		if (m_backButton != null)
-		{
-			m_backButton.onClick.RemoveAllListeners();
-			if (onBack != null)
-				m_backButton.onClick.AddListener(onBack);
-		}
+		ButtonOnPressCallParent.Wire(m_backButton, onBack);
 	}
 
 	private static void OnLevelPressed(int nLevel)

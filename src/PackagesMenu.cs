@@ -5,12 +5,11 @@ using UnityEngine.UI;
 
 /// <summary>
 /// One button per level package ("Package1", "Package2"...), locked until the package is unlocked;
-/// a press selects the package and opens the level menu. "Play" (and "Back") continue the game.
+/// a press selects the package and opens the level menu. "Play" continues the game.
 /// </summary>
 public class PackagesMenu : MonoBehaviour
 {
 	public Button m_playButton;
-	public Button m_backButton;
 	public Button m_packageButtonPrefab;
 	public Transform m_packagesParent;
 
@@ -43,17 +42,6 @@ public class PackagesMenu : MonoBehaviour
 				button.interactable = false;
 		}
 
-		Wire(m_playButton, onGoToGame);
-		Wire(m_backButton, onGoToGame);
-	}
-
-	private static void Wire(Button button, UnityAction onPress)
-	{
-		if (button == null)
-			return;
-
-		button.onClick.RemoveAllListeners();
-		if (onPress != null)
-			button.onClick.AddListener(onPress);
+		ButtonOnPressCallParent.Wire(m_playButton, onGoToGame);
 	}
 }
