@@ -9,7 +9,8 @@ public class NotificationService : MonoBehaviour
 {
 	public uint m_nRewardCoins = 50;
 
-	// Set when the game is opened from a reward notification (GameController.HandleNotificationOpened).
+	// Set when the game was opened from a reward notification; OneSignal's opened handler
+	// (GameController.HandleNotificationOpened) sets nothing yet, so it stays false in a normal start.
 	public bool m_bHasPendingReward;
 
 	public void Initialize()
