@@ -19,9 +19,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The project's Assets folder under the current directory (the repo root).</summary>
-		public static string dataPath => Path.Combine(Directory.GetCurrentDirectory(), "Assets");
-
 		public static void OpenURL(string url) => Host.Print("[Application] OpenURL " + url);
 
 		public static void Quit()

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public bool mute { get; set; }
 		public float volume { get; set; } = 1;
 		public bool loop { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get; private set; }
 
 		public void PlayOneShot(AudioClip clip) => Host.Print($"[Audio] PlayOneShot {ClipName(clip)}{Muted}");

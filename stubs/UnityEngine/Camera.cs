@@ -5,10 +5,7 @@ namespace UnityEngine
 	{
 		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5;
-		public Color backgroundColor { get; set; }
 		public float aspect => (float)Screen.width / Screen.height;
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
 
 		/// <summary>The first enabled Camera on an active live GameObject tagged "MainCamera", else the first enabled Camera.</summary>
 		public static Camera main

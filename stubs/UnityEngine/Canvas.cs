@@ -12,14 +12,12 @@ namespace UnityEngine
 	public struct UICharInfo
 	{
 		public Vector2 cursorPos;
-		public float charWidth;
 	}
 
 	public struct UILineInfo
 	{
 		public int startCharIdx;
 		public int height;
-		public float topY;
 	}
 
 	public class TextGenerator
@@ -29,7 +27,6 @@ namespace UnityEngine
 		internal TextGenerator(Func<string> text) => m_text = text;
 
 		public int characterCount => (m_text() ?? "").Length;
-		public int lineCount => GetLinesArray().Length;
 		public UICharInfo[] GetCharactersArray() => new UICharInfo[characterCount];
 		public UILineInfo[] GetLinesArray()
 		{

@@ -6,7 +6,6 @@ namespace UnityEngine
 		public static void Log(object message) => Host.Print("Log: " + Text(message));
 		public static void LogWarning(object message) => Host.Print("Warning: " + Text(message));
 		public static void LogError(object message) => Host.Print("Error: " + Text(message));
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 
 		static string Text(object message) => message == null ? "Null" : message.ToString();
 	}

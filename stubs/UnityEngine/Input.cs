@@ -5,8 +5,6 @@ namespace UnityEngine
 	{
 		// A key sent by Host.Key is pressed and released within the frame that follows.
 		public static bool GetKeyUp(KeyCode key) => Host.s_keys.Contains(key);
-		public static bool GetKeyDown(KeyCode key) => Host.s_keys.Contains(key);
-		public static bool GetKey(KeyCode key) => Host.s_keys.Contains(key);
 	}
 
 	public enum KeyCode

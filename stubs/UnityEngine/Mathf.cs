@@ -27,10 +27,5 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float Round(float f) => MathF.Round(f, MidpointRounding.ToEven);
 		public static int RoundToInt(float f) => (int)MathF.Round(f, MidpointRounding.ToEven);
-		public static int FloorToInt(float f) => (int)MathF.Floor(f);
-		public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-		public static bool Approximately(float a, float b)
-			=> Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-		public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0f, length);
 	}
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
 		internal virtual string GetName() => m_name;
 		internal virtual void SetName(string value) => m_name = value;
 
-		public int GetInstanceID() => m_instanceId;
 		public override string ToString() => $"{name} ({GetType().FullName})";
 
 		static bool Alive(Object o) => (object)o != null && !o.m_destroyed;
@@ -41,7 +40,6 @@ namespace UnityEngine
 			void Check(float _) { if (Time.time + 1e-5f >= at) { Host.s_onFrame -= Check; Destroy(obj); } }
 			Host.s_onFrame += Check;
 		}
-		public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
 
 		public static void DontDestroyOnLoad(Object target)
 		{

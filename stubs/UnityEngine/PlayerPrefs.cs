@@ -25,14 +25,10 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) => Set(key, value);
 		public static float GetFloat(string key) => GetFloat(key, 0f);
 		public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
-		public static void SetFloat(string key, float value) => Set(key, value);
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
 		public static void SetString(string key, string value) => Set(key, value ?? "");
 
-		public static bool HasKey(string key) { lock (s_lock) return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { lock (s_lock) if (Values.Remove(key)) Write(); }
-		public static void DeleteAll() { lock (s_lock) { Values.Clear(); Write(); } }
 		public static void Save() { lock (s_lock) Write(); }
 
 		static T Get<T>(string key, T defaultValue)

@@ -7,8 +7,6 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
 	}
 
 	public class SpriteRenderer : Renderer
@@ -16,8 +14,6 @@ namespace UnityEngine
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
 		public Vector2 size { get; set; } = Vector2.one;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 	}
 
 	public class ParticleSystem : Component
@@ -30,7 +26,6 @@ namespace UnityEngine
 
 		// isPlaying stays true for main.duration of game time (or until Stop if it loops).
 		public bool isPlaying => m_playing && (m_loop || Time.time < m_startTime + m_duration);
-		public bool isStopped => !isPlaying;
 		public MainModule main => new MainModule(this);
 		public void Play() { m_playing = true; m_startTime = Time.time; }
 		public void Play(bool withChildren) => Play();

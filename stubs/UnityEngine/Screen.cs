@@ -6,6 +6,5 @@ namespace UnityEngine
 		// Host-side: the setters (Unity's are read-only); Host.Reset restores the defaults.
 		public static int width { get; set; } = 1080;
 		public static int height { get; set; } = 1920;
-		public static float dpi => 440;
 	}
 }

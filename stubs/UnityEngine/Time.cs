@@ -4,12 +4,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time => Host.s_time;
-		public static float unscaledTime => Host.s_time;
-		public static float deltaTime => Host.FrameTime;
-		public static float unscaledDeltaTime => Host.FrameTime;
-		public static float fixedDeltaTime => Host.FrameTime;
 		public static float realtimeSinceStartup => Host.s_time;
-		public static float timeSinceLevelLoad => Host.s_time;
 		public static int frameCount => Host.s_frame;
 		public static float timeScale { get; set; } = 1;
 	}

@@ -16,7 +16,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get => m_localPosition; set => m_localPosition = value; }
 		public Quaternion localRotation { get => m_localRotation; set => m_localRotation = value; }
 		public Vector3 localScale { get => m_localScale; set => m_localScale = value; }
-		public Vector3 localEulerAngles { get => m_localRotation.eulerAngles; set => m_localRotation = Quaternion.Euler(value); }
 
 		public Vector3 position
 		{
@@ -43,12 +42,9 @@ namespace UnityEngine
 			return new Vector3(Div(q.x, m_localScale.x), Div(q.y, m_localScale.y), Div(q.z, m_localScale.z));
 		}
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
-		public void Translate(Vector3 translation) => position = position + translation;
 
 		public Transform parent { get => m_parent; set => SetParent(value, true); }
 		public Transform root => m_parent == null ? this : m_parent.root;
-		public int childCount => m_children.Count;
-		public Transform GetChild(int index) => m_children[index];
 		public int GetSiblingIndex() => m_parent == null ? Host.RootIndex(m_gameObject) : m_parent.m_children.IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{
@@ -56,8 +52,6 @@ namespace UnityEngine
 			m_parent.m_children.Remove(this);
 			m_parent.m_children.Insert(Math.Max(0, Math.Min(index, m_parent.m_children.Count)), this);
 		}
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
 		public IEnumerator GetEnumerator() => new List<Transform>(m_children).GetEnumerator();
 

@@ -21,6 +21,5 @@ namespace UnityEngine.EventSystems
 
 	public abstract class UIBehaviour : MonoBehaviour
 	{
-		public virtual bool IsActive() => isActiveAndEnabled;
 	}
 }

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
 	{
 		protected readonly List<TAction> m_listeners = new List<TAction>();
 		public void AddListener(TAction call) => m_listeners.Add(call);
-		public void RemoveListener(TAction call) => m_listeners.Remove(call);
 		public void RemoveAllListeners() => m_listeners.Clear();
 		protected TAction[] Snapshot() => m_listeners.ToArray();
 	}

@@ -9,8 +9,6 @@ namespace UnityEngine.UI
 	{
 		Color m_color = Color.white;
 		public virtual Color color { get => m_color; set => m_color = value; }
-		public RectTransform rectTransform => transform as RectTransform;
-		public bool raycastTarget { get; set; } = true;
 	}
 
 	public abstract class MaskableGraphic : Graphic { }
@@ -18,8 +16,6 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public Sprite sprite { get; set; }
-		public float fillAmount { get; set; } = 1;
-		public bool preserveAspect { get; set; }
 	}
 
 	public class Text : MaskableGraphic
@@ -28,7 +24,6 @@ namespace UnityEngine.UI
 		[NonSerialized] TextGenerator m_generator;
 		public virtual string text { get => m_text; set => m_text = value ?? ""; }
 		public Font font { get; set; }
-		public int fontSize { get; set; } = 14;
 		public TextGenerator cachedTextGenerator => m_generator ??= new TextGenerator(() => m_text);
 	}
 
@@ -36,10 +31,8 @@ namespace UnityEngine.UI
 	{
 		Image m_image;
 		public bool interactable { get; set; } = true;
-		public Graphic targetGraphic { get => image; set => image = value as Image; }
 		// Unity sets the target graphic to the Image on the same object when the Selectable is added.
 		public Image image { get => m_image != null ? m_image : m_image = GetComponent<Image>(); set => m_image = value; }
-		public bool IsInteractable() => interactable;
 	}
 
 	public class Button : Selectable
