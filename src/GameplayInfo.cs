@@ -177,7 +177,7 @@ public class GameplayInfo : Singleton<GameplayInfo>
             m_coinsWonThisLevel = m_gameParameters.m_nCoinsPerLevel  * m_save.m_nPerLevelCoinMultiplier;
             m_nShieldPointsWonThisLevel = IsShieldActive() ? 0 : m_gameParameters.m_nIncrementShield;
 
-            m_save.m_nLives = m_nCurrentShield += m_gameParameters.m_nIncrementShield;
+            m_save.m_nLives = m_nCurrentShield += m_nShieldPointsWonThisLevel;
             m_save.m_nAvailableCoins += m_coinsWonThisLevel;
         }
 

@@ -125,9 +125,11 @@ public class HintService
                 foreach (Head patrolHead in m_mapController.m_heads)
                 {
                     // When a head already sits on that source tile, tapping it would undo nothing,
-                    // so the hint steps back one move. At move 0 this index becomes -1.
+                    // so the hint steps back one move; at move 0 it names that move's destination.
                     if (patrolHead.m_attachedToTile.m_position == currentHintMoves[nCurrentMove].m_source.m_position)
                     {
+                        if (nCurrentMove == 0)
+                            return new HintData(head.m_nId, currentHintMoves[0].m_destination.m_nId, true);
                         nCurrentMove--; // go back one move, to avoid a futile undo
                         break;
                     }

@@ -19,19 +19,14 @@ public class HudController : MonoBehaviour
 
 	// The GameplayInfo the coins callback is registered with, to unregister from it.
 	private GameplayInfo m_info;
+	private UnityAction m_onHint;
 
 	public void Initialize(UnityAction onNextLevel, UnityAction onReload, UnityAction onHint)
 	{
 		ButtonOnPressCallParent.Wire(m_reloadButton, onReload);
 		ButtonOnPressCallParent.Wire(m_nextButton, onNextLevel);
-		ButtonOnPressCallParent.Wire(m_hintButton, () =>
-		{
-			// The hint service is switched first: the callback reads its new state.
-			MapController.Instance.m_hintService.SwitchEnabled();
-			MainAnalyticsService.StaticReportEvent(MileFen.HINTS_BUTTON_CLICKED);
-			if (onHint != null)
-				onHint();
-		});
+		m_onHint = onHint;
+		ButtonOnPressCallParent.Wire(m_hintButton, OnHintPressed);
 
 		if (m_info == null)
 		{
@@ -43,6 +38,53 @@ public class HudController : MonoBehaviour
 		UpdateLevelText();
 		// Off until the level has spawned (OnGameStarted).
 		SetButtonsInteractable(false);
+	}
+
+	/// <summary>
+	/// Hints are free while the free levels last, and with the no-ads-and-hints purchase; past them
+	/// a rewarded video acquires the rights for this level, after the player agrees.
+	/// </summary>
+	private void OnHintPressed()
+	{
+		MainAnalyticsService.StaticReportEvent(MileFen.HINTS_BUTTON_CLICKED);
+		PlayerSave save = GameplayInfo.Instance.m_save;
+		if (!save.IsHintFreeCompleted() || MapController.Instance.m_hintService.m_bHintRightsAcquired || save.m_bHasNoAdsAndHints)
+		{
+			// The hint service is switched first: the callback reads its new state.
+			MapController.Instance.m_hintService.SwitchEnabled();
+			CallOnHint();
+		}
+		else
+		{
+			WindowFactory.CreateAndShowMessageWindow("HINT_MESSAGE", true, true,
+				() => MainAnalyticsService.StaticReportEvent(MileFen.HINTS_BUTTON_NO_CLICKED), null, OnHintYes);
+		}
+	}
+
+	private void OnHintYes()
+	{
+		MainAnalyticsService.StaticReportEvent(MileFen.HINTS_BUTTON_YES_CLICKED);
+		MainAdsService ads = GameController.Instance.m_adsService;
+		if (!ads.IsRewardedVideoReady())
+			return;
+
+		ads.m_onRewardedFinish += OnHintRewardedFinish;
+		ads.ShowRewardedVideo();
+	}
+
+	private void OnHintRewardedFinish()
+	{
+		GameController.Instance.m_adsService.m_onRewardedFinish -= OnHintRewardedFinish;
+		HintService hintService = MapController.Instance.m_hintService;
+		hintService.m_bHintRightsAcquired = hintService.m_bEnabled = true;
+		MainAnalyticsService.StaticReportEvent(MileFen.HINT_REWARD_PUZZLE_SOLUTION);
+		CallOnHint();
+	}
+
+	private void CallOnHint()
+	{
+		if (m_onHint != null)
+			m_onHint();
 	}
 
 	private void OnCoinsChanged(ulong nCoins)

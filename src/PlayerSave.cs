@@ -105,6 +105,11 @@ public class PlayerSave : BasePlayerSave
 		Sync();
 	}
 
+	public bool IsHintFreeCompleted()
+	{
+		return m_saveData.m_bHintFreeCompleted;
+	}
+
 	/// <summary>
 	/// Ends the free hints of the first levels.
 	/// </summary>

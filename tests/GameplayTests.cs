@@ -201,6 +201,10 @@ public class GameplayTests
 		AssertOn(s, "Tile(1,1)", "Patrol(Clone)");
 		s.Run(Drag(4, 4, 12, 13), "wait 0.3");
 		AssertOn(s, "Tile(2,1)", "Patrol(Clone)");
+
+		// A win at full shield wins no shield.
+		s.Run("click Reload", "wait 1", Drag(4, 4, 0, 1, 2, 3, 7, 11, 15, 14, 13, 12), "wait 7");
+		Assert.Contains("ScoreWindow/Shield (0.00, 0.00) [text=\"Shield 100% > 100%\"]", s.Show());
 		s.AssertNoErrors();
 	}
 

@@ -45,10 +45,15 @@ public class ProgressTests
 	public void HintButtonShowsTheEndOfTheNextStraightRunThenTheTileThatUndoesAWrongMove()
 	{
 		using Session s = FirstLaunch();
+		// A loop back onto the start, which a tap can't undo: the hint names the first move's end.
+		s.Run("drag -1.15 -1.15 -1.15 0 0 0 0 -1.15 -1.15 -1.15", "wait 0.5");
+		Assert.StartsWith("Board/Map/Hint(Clone)/Root/Finger (-1.15, 0.00)", Finger(s));
+		s.Run("click Reload", "wait 1");
+		GameController.Instance.m_gameParameters.m_nFreeHintMaxLevel = 1;
 		Win(s, 1);
 		s.Run("click Next", "wait 1.5");
 
-		// Level 2 has no hints until the button is pressed.
+		// Level 2 has no hints until the button is pressed; they are free up to the free level.
 		Assert.Contains("a=0]", Finger(s));
 		s.Run("click Hint", "wait 0.45");
 		// Solution 0>4>8>12 runs right: the hint slides from the head to tile 12, not one step.
@@ -63,6 +68,18 @@ public class ProgressTests
 		// Pressed again, the hint goes away.
 		s.Run("click Hint", "wait 0.5");
 		Assert.Contains("a=0]", Finger(s));
+
+		// Past the free levels the button asks first: No leaves hints off, Yes plays a rewarded
+		// video whose reward shows them.
+		s.Run("click Reload", "wait 1");
+		Win(s, 2);
+		s.Run("click Next", "wait 3", "click NotNow", "wait 2", "click Hint", "wait 0.5");
+		Assert.Contains("MessageWindow/Message (0.00, 0.00) [text=\"Watch a video to see the hints for this level?\"]", s.Show());
+		s.Run("click Close", "wait 0.5");
+		Assert.Contains("a=0]", Finger(s));
+		s.Run("click Hint", "click Yes", "wait 1");
+		Assert.True(s.Logged("[Firebase] LogEvent rewardPuzzleSolution"));
+		Assert.DoesNotContain("a=0]", Finger(s));
 		s.AssertNoErrors();
 	}
 
