@@ -73,7 +73,7 @@ public class ProgressTests
 		// video whose reward shows them.
 		s.Run("click Reload", "wait 1");
 		Win(s, 2);
-		s.Run("click Next", "wait 3", "click NotNow", "wait 2", "click Hint", "wait 0.5");
+		s.Run("click Replay", "wait 1", "click Hint", "wait 0.5");
 		Assert.Contains("MessageWindow/Message (0.00, 0.00) [text=\"Watch a video to see the hints for this level?\"]", s.Show());
 		s.Run("click Close", "wait 0.5");
 		Assert.Contains("a=0]", Finger(s));
