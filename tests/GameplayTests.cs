@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Session;
 
 /// <summary>
 /// Play, undo and obstacles (issue 5, items 1 to 3) on the shipped levels, through the scene that
@@ -46,21 +47,6 @@ public class GameplayTests
 	/// <summary>The length of the head's trail on a tile (zero when it is hidden).</summary>
 	static float Trail(string tile) => Host.AllObjects().Single(go => go.name == tile)
 		.GetComponentsInChildren<TileConnection>().Where(c => !c.isDogTrajectory).Select(c => c.m_spriteRenderer.size.y).DefaultIfEmpty(0f).Max();
-
-	/// <summary>A game resumed at a level: the first launch (consent accepted) saves that package and
-	/// level as the furthest reached and the shield charge; the second launch, past the day's VIP
-	/// offer, plays it.</summary>
-	static Session StartAt(int nPackage, int nLevel, uint nShield = 0)
-	{
-		var s = new Session().Start().Run("click Accept", "wait 0.5");
-		PlayerSave save = GameplayInfo.Instance.m_save;
-		save.SetPackageUnlocked(nPackage);
-		save.m_nLastPackagePlayed = nPackage;
-		save.SetMaxLevelPlayedLastPackage(nLevel);
-		save.m_nLives = nShield;
-		s.Run("wait 0.1");
-		return s.Start().Run("click Close", "wait 1");
-	}
 
 	// ------------- The jobs -------------
 

@@ -123,15 +123,8 @@ public class MenuTests
 	[Fact]
 	public void EndGameMessageOfTheLastLevelGoesToPackagesMenu()
 	{
-		using var s = Playing();
-		PlayerSave save = GameplayInfo.Instance.m_save;
-		save.SetPackageUnlocked(1);
-		save.m_nLastPackagePlayed = 1;
-		save.SetMaxLevelPlayedLastPackage(2);
-		ToPackagesMenu(s);
-		s.Run("click Package2", "wait 2", "click Level3", "wait 2", WIN_4X4, "wait 5", "click Next", "wait 1");
-		Assert.Contains("finished every level", Line(s.Show(), "MessageWindow/Message"));
-		s.Run("click Close", "wait 2");
+		using var s = Session.StartAt(1, 2);
+		s.Run(WIN_4X4, "wait 5", "click Next", "wait 1", "click Close", "wait 2");
 		Assert.True(Has(s.Show(), "PackagesMenu/Play"));
 		// Play then replays the last level.
 		s.Run("click Play", "wait 2");

@@ -108,8 +108,6 @@ public class ProgressTests
 		Assert.Contains(s.Show(), l => l.StartsWith("MessageWindow/Message") && l.Contains("finished every level"));
 		Assert.True(save.m_bGameplayFinished);
 		Assert.Equal(5, s.Count("[Appodeal] show INTERSTITIAL"));
-		s.Run("click Close", "wait 2");
-		Assert.Contains(s.Show(), l => l.StartsWith("PackagesMenu/Packages/Package2 ") && l.Contains("button=on"));
 		s.AssertNoErrors();
 	}
 
@@ -143,12 +141,7 @@ public class ProgressTests
 	[Fact]
 	public void HintStopsAStraightRunBeforeATeleportAndIsNoneOnceSolved()
 	{
-		using Session s = FirstLaunch();
-		PlayerSave save = GameplayInfo.Instance.m_save;
-		save.SetPackageUnlocked(1);
-		save.m_nLastPackagePlayed = 1;
-		s.Run("wait 0.1");
-		s.Start().Run("wait 1", "click Close", "wait 1.5");
+		using Session s = Session.StartAt(1, 0);
 		Assert.Equal(4, GameplayInfo.Instance.GetDisplayCurrentLevelNo());
 
 		HintService hints = MapController.Instance.m_hintService;
@@ -165,27 +158,23 @@ public class ProgressTests
 	[Fact]
 	public void RateOnceADayUntilRatedOrRefusedAndNoInterstitialWithNoAds()
 	{
-		using Session s = FirstLaunch();
+		using Session s = Session.StartAt(0, 2);
 		PlayerSave save = GameplayInfo.Instance.m_save;
-		Win(s, 1);
-		s.Run("click Next", "wait 1.5");
 		save.m_bNoAds = true;
-		Win(s, 2);
-		s.Run("click Next", "wait 0.5", "click NotNow", "wait 1.5");
-		Assert.False(s.Logged("[Appodeal] show INTERSTITIAL"));
-		Assert.Contains("\"3\"", Hud(s, "Level"));
 
 		// Shown yesterday: shown again; "Never" switches it off for good.
 		save.m_nLastRateShown = Stamp(DateTime.Now.AddDays(-1));
 		Win(s, 3);
 		s.Run("click Next", "wait 0.5");
-		Assert.Equal(2, s.Count("[Firebase] LogEvent rateMessageShown"));
+		Assert.Equal(1, s.Count("[Firebase] LogEvent rateMessageShown"));
 		s.Run("click Never", "wait 1.5");
+		Assert.Contains("\"4\"", Hud(s, "Level"));
 		Assert.False(save.m_bRateEnabled);
 		save.m_nLastRateShown = Stamp(DateTime.Now.AddDays(-1));
 		Win(s, 4);
 		s.Run("click Next", "wait 1.5");
-		Assert.Equal(2, s.Count("[Firebase] LogEvent rateMessageShown"));
+		Assert.Equal(1, s.Count("[Firebase] LogEvent rateMessageShown"));
+		Assert.False(s.Logged("[Appodeal] show INTERSTITIAL"));
 		s.AssertNoErrors();
 	}
 

@@ -113,9 +113,10 @@ public class PromoTests
 			File.Delete(file);
 		s.Start();                                          // the switch activates during the download
 		Assert.True(s.Logged("Unable to open cross promo image. Downloading..."));
-		WaitFor(s, "Cross promo data downloaded", 500);
+		// A file read ends well within 2 s: the switch has stopped it, so nothing is set up.
+		Assert.False(WaitFor(s, "Cross promo data downloaded", 2000));
 		Assert.False(s.Logged("Cross promo data READY"));
-		Assert.DoesNotContain(s.Lines, l => l.StartsWith("Exception:"));
+		s.AssertNoErrors();
 	}
 
 	[Fact]
@@ -190,12 +191,10 @@ public class PromoTests
 		Assert.Equal("MISSING", LocalizationService.GetLocalization("MISSING"));
 		Assert.True(s.Logged("Warning: Missing key in localization: MISSING. Language: en_US"));
 
-		// Arabic: shaped into presentation forms, the literal \n becoming a line break.
-		Localize("ar_SA.UTF-8", ("en", "US", "T,English"), ("ar", "SA", "T,مرحبا\\nبك"));
-		string[] lines = LocalizationService.GetLocalization("T").Split(Environment.NewLine);
-		Assert.Equal(2, lines.Length);
-		Assert.All(lines, line => Assert.All(line, c => Assert.InRange(c, '\uFE70', '\uFEFF')));
-		Assert.Equal("مرحبا\\nبك", LocalizationService.GetLocalization("T", true));
+		// Arabic: the lines, split at the literal \n, go in reverse order unless asked unchanged.
+		Localize("ar_SA.UTF-8", ("en", "US", "T,English"), ("ar", "SA", "T,a\\nb"));
+		Assert.Equal("b" + Environment.NewLine + "a", LocalizationService.GetLocalization("T"));
+		Assert.Equal("a\\nb", LocalizationService.GetLocalization("T", true));
 	}
 
 	// ------------- Facebook and dynamic links -------------

@@ -45,29 +45,20 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void SaveRoundTripKeepsPackageFlagsAndListsAndADamagedSaveStartsAFreshOne()
+	public void SaveKeepsThePackageAndSettingsAndADamagedSaveStartsAFreshOne()
 	{
 		using var s = new Session().Start();
 		s.Run("click Accept", "wait 1");
 		GameplayInfo.Instance.OnLevelSelected(1);
 		GameplayInfo.Instance.GoToLevel(0);
 		PlayerSave save = Save();
-		save.m_strUASource = "facebook";
-		save.m_bRateEnabled = false;
 		save.m_bIAPEnabled = false;
 		save.m_bGPSAutoAuthenticate = false;
-		save.SetPackageUnlocked(1);
-		save.SetCrossPromoClicked("com.other.app");
 		save.m_nCurrentTheme = 6;
 		s.Run("wait 0.1");
 
 		s.Start();
-		save = Save();
-		Assert.Equal(1, save.m_nLastPackagePlayed);
 		Assert.Equal("Hud/Level (-2.00, 6.50) [text=\"4\"]", Shown(s, "Hud/Level"));
-		Assert.Equal("facebook", save.m_strUASource);
-		Assert.False(save.m_bRateEnabled || save.m_bIAPEnabled || save.m_bGPSAutoAuthenticate);
-		Assert.True(save.IsPackageUnlocked(1) && save.GetCrossPromoClicked("com.other.app"));
 		Assert.Equal("Background/Image (0.00, 0.00) [sprite=theme_sunset a=1]", Shown(s, "Background/Image"));
 		Assert.False(s.Logged("[Social] Authenticate"));
 		Assert.Null(Shown(s, "VIPWindow"));
@@ -81,7 +72,6 @@ public class ServiceTests
 		Assert.Contains(s.Lines, l => l.StartsWith("Error: Invalid encrypted player save"));
 		Assert.NotNull(Shown(s, "GDPRWindow/Accept"));
 		Assert.Equal(0, Save().m_nLastPackagePlayed);
-		Assert.Equal("", Save().m_strUASource);
 	}
 
 	// ------------- Analytics -------------

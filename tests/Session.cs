@@ -35,6 +35,21 @@ public class Session : IDisposable
 		return this;
 	}
 
+	/// <summary>A game resumed at a level: the first launch (consent accepted) saves that package and
+	/// level as the furthest reached and the shield charge; the second launch, past the day's VIP
+	/// offer, plays it.</summary>
+	public static Session StartAt(int nPackage, int nLevel, uint nShield = 0)
+	{
+		var s = new Session().Start().Run("click Accept", "wait 0.5");
+		PlayerSave save = GameplayInfo.Instance.m_save;
+		save.SetPackageUnlocked(nPackage);
+		save.m_nLastPackagePlayed = nPackage;
+		save.SetMaxLevelPlayedLastPackage(nLevel);
+		save.m_nLives = nShield;
+		s.Run("wait 0.1");
+		return s.Start().Run("click Close", "wait 1");
+	}
+
 	/// <summary>A new launch is a new process: the game's static fields start over (handlers of the
 	/// last run's objects, once-per-process flags), as its type initializers leave them.</summary>
 	static void ResetGameStatics()
