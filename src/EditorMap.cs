@@ -207,7 +207,11 @@ public class EditorMap : Singleton<EditorMap>
             m_mapTiles[i].Initialize(i, m_tileConfig.m_tileConfiguration[(int)m_currentLoadedLevel.m_tiles[i].m_tileType]);
         }
 
-        // Existing patrol objects are dropped from the list here but not destroyed.
+        foreach (EditorEnemyPatrol patrol in m_dogHeads)
+        {
+            patrol.OnReset();
+            Destroy(patrol.gameObject);
+        }
         m_dogHeads.Clear();
 
         if (m_currentLoadedLevel.m_dogTrajectory != null)
@@ -360,6 +364,7 @@ public class EditorMap : Singleton<EditorMap>
 
             Destroy(m_dogHeads[m_nCurrentEnemyPatrol].gameObject);
             m_dogHeads.RemoveAt(m_nCurrentEnemyPatrol);
+            m_nCurrentEnemyPatrol = 0;
         }
     }
 

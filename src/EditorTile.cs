@@ -97,6 +97,7 @@ public class EditorTile : MonoBehaviour
             case TileType.Start:
                 m_iconSprite.gameObject.SetActive(false);
                 m_tileSprite.gameObject.SetActive(true);
+                m_tileSprite.color = Color.white;
                 break;
             case TileType.None:
                 m_iconSprite.gameObject.SetActive(false);

@@ -34,6 +34,9 @@ public class EditorTests
 		foreach (var step in forward.Reverse().Skip(1).Append((TileType.Simple, "tile_simple")))
 			Step(s, map, "tap 0 0 right", step.Item1, step.Item2, nSibling);
 		Assert.Equal(12, s.Count("On pressed Tile(1,1)"));
+		// Start after None shows its sprite again.
+		s.Run("tap 0 0 right", "tap 0 0", "tap 0 0");
+		Assert.Contains(c_strMap + "Tile(1,1)/Sprite (0.00, 0.00) [sprite=tile_start a=1]", s.Show());
 		s.AssertNoErrors();
 	}
 
@@ -68,6 +71,9 @@ public class EditorTests
 		s.Run("call ClearDogRoute");
 		Assert.Null(At(s, "EditorPackman(Clone)"));
 		Assert.Equal(Pos(1, 0), At(s, "EditorPatrol(Clone)"));
+		// None is chosen now: the next goes from index 0.
+		s.Run("call ClearDogRoute");
+		Assert.Null(At(s, "EditorPatrol(Clone)"));
 		s.AssertNoErrors();
 	}
 
@@ -133,10 +139,11 @@ public class EditorTests
 			Assert.Equal((false, 6, "(2,0) (2,1) (2,2)"), (dog.m_bPackman, dog.m_startTileID, Route(dog)));
 			Assert.Equal(new[] { 3, 5, 8 }, level.m_hintsData.Single().m_data.Select(m => m.m_nDestination));
 
-			// A 5 x 5 editor: `load` restarts it at the level's size.
+			// A 5 x 5 editor: `load` restarts it at the level's size; a second load removes the first's patrol.
 			using (Session s = new Session().Start("editor"))
 			{
-				s.Run("load " + name, "wait 0.5");
+				s.Run("load " + name, "load " + name, "wait 0.5");
+				Assert.Single(s.Show(), l => l.StartsWith(c_strMap + "EditorPatrol(Clone) ("));
 				Assert.Equal("tile_start", Sprites(s, "Tile(0,0)"));
 				Assert.Equal("portal,tile_teleport", Sprites(s, "Tile(1,0)"));
 				Assert.Equal("portal,tile_teleport", Sprites(s, "Tile(0,2)"));
