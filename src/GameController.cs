@@ -177,6 +177,7 @@ public class GameController : Singleton<GameController>
 
 	static void HandleNotificationOpened(OSNotificationOpenedResult result)
 	{
+		NotificationService.s_strOpenedNotificationID = result.notification.payload.notificationID;
 	}
 
 	void InitializeAdsService()

@@ -1,3 +1,5 @@
+using MelriNor;
+using System;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -9,13 +11,26 @@ public class NotificationService : MonoBehaviour
 {
 	public uint m_nRewardCoins = 50;
 
-	// Set when the game was opened from a reward notification; OneSignal's opened handler
-	// (GameController.HandleNotificationOpened) sets nothing yet, so it stays false in a normal start.
+	// The id of the notification that opened the game. OneSignal's opened handler
+	// (GameController.HandleNotificationOpened) sets it before Initialize runs.
+	public static string s_strOpenedNotificationID;
+
+	// Set by Initialize when the game was opened from a reward notification, until ReceiveReward.
 	public bool m_bHasPendingReward;
 
+	/// <summary>
+	/// Takes up the opened notification, if any, and reports it.
+	/// </summary>
 	public void Initialize()
 	{
-		// Nothing to set up: OneSignal, started by GameController, delivers the opened notification.
+		if (s_strOpenedNotificationID == null)
+			return;
+
+		m_bHasPendingReward = true;
+		MainAnalyticsService.StaticReportEvent(MileFen.NOTIFICATION_CLICKED, new AnalyticsParameter[] {
+			new AnalyticsParameter(MileFenParameter.NOTIFICATION_ID, s_strOpenedNotificationID),
+			new AnalyticsParameter(MileFenParameter.NOTIFICATION_TIME, DateTime.Now.Hour) });
+		s_strOpenedNotificationID = null;
 	}
 
 	public bool HasNotificationReward()
@@ -24,17 +39,17 @@ public class NotificationService : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Grants the pending coins, then calls onClose.
+	/// Tells of the pending coins; the message's Close grants them, then calls onClose.
 	/// </summary>
 	public void ReceiveReward(UnityAction onClose)
 	{
-		if (m_bHasPendingReward)
+		m_bHasPendingReward = false;
+		WindowFactory.CreateAndShowMessageWindow("NOTIFICATION_REWARD", true, false, () =>
 		{
-			m_bHasPendingReward = false;
 			Singleton<GameplayInfo>.Instance.IncrementCoins(m_nRewardCoins);
-		}
 
-		if (onClose != null)
-			onClose.Invoke();
+			if (onClose != null)
+				onClose.Invoke();
+		}, "close", null, m_nRewardCoins.ToString());
 	}
 }

@@ -16,9 +16,9 @@ public static class WindowFactory
 		WindowManager.Show(window);
 	}
 
-	public static void CreateAndShowMessageWindow(string strMessageKey, bool bShowClose, bool bShowYes, UnityAction onAction, string strButtonKey, UnityAction onOtherAction = null)
+	public static void CreateAndShowMessageWindow(string strMessageKey, bool bShowClose, bool bShowYes, UnityAction onAction, string strButtonKey, UnityAction onOtherAction = null, string strMessageValue = null)
 	{
-		CreateAndShow<MessageWindow>(w => w.Initialize(strMessageKey, bShowClose, bShowYes, onAction, strButtonKey, onOtherAction));
+		CreateAndShow<MessageWindow>(w => w.Initialize(strMessageKey, bShowClose, bShowYes, onAction, strButtonKey, onOtherAction, strMessageValue));
 	}
 
 	public static void CreateAndShowCrossWindow(UnityAction onClose, RemoteSingleCrossPromoData data)

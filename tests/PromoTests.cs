@@ -74,6 +74,12 @@ public class PromoTests
 		Assert.True(WaitFor(s, "Caching cross promo image with following fileName: combfile"));
 		Assert.False(s.Logged("comafile"));
 		s.AssertNoErrors();
+
+		Environment.SetEnvironmentVariable("INSTALLED_APPS", "com.x,com.b");
+		try { s.Start(); }                                  // com.b installed too: none is left
+		finally { Environment.SetEnvironmentVariable("INSTALLED_APPS", null); }
+		Assert.True(s.Logged("No cross promo available at this time"));
+		Assert.DoesNotContain(s.Show(), l => l.StartsWith("CrossWindow"));
 	}
 
 	[Fact]

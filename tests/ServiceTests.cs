@@ -115,6 +115,32 @@ public class ServiceTests
 		}
 	}
 
+	// ------------- Notifications -------------
+
+	[Fact]
+	public void NotificationRewardIsToldOnceAtStartReportedAndItsCloseGrantsTheCoins()
+	{
+		using var s = new Session().Start();
+		s.Run("click Accept", "wait 1");
+		Environment.SetEnvironmentVariable("NOTIFICATION_OPENED", "n1");
+		try { s.Start(); }
+		finally { Environment.SetEnvironmentVariable("NOTIFICATION_OPENED", null); }
+		s.Run("click Close", "wait 1");                     // the VIP offer comes first
+		Assert.Equal("MessageWindow/Message (0.00, 0.00) [text=\"Welcome back! Here are 50 coins for you.\"]", Shown(s, "MessageWindow/Message"));
+		Assert.False(GameController.Instance.m_notificationService.HasNotificationReward());
+		Assert.Equal("Hud/Coins (2.00, 6.50) [text=\"0\"]", Shown(s, "Hud/Coins"));
+		s.Run("click Close", "wait 1");
+		Assert.Equal("Hud/Coins (2.00, 6.50) [text=\"50\"]", Shown(s, "Hud/Coins"));
+		Assert.NotNull(Shown(s, "Board/Map/Tile(0,0)/Collider/Fireball(Clone)/Base"));
+		Assert.Equal(1, s.Count("[Firebase] LogEvent notificationClicked notificationID=n1 userHour="));
+		Assert.Equal(1, s.Count("[UnityAnalytics] CustomEvent notificationClicked notificationID=n1 userHour="));
+		s.AssertNoErrors();
+
+		s.Start().Run("wait 1");
+		Assert.Null(Shown(s, "MessageWindow"));
+		Assert.False(s.Logged("notificationClicked"));
+	}
+
 	// ------------- Remote config -------------
 
 	[Fact]

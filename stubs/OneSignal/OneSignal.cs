@@ -1,8 +1,20 @@
-// Stand-in for OneSignal (OneSignal Unity SDK 2.x, builder API): prints each call; no notification ever opens the app here.
+// Stand-in for OneSignal (OneSignal Unity SDK 2.x, builder API): prints each call; the notification that opened the app has the id in the environment variable NOTIFICATION_OPENED (none if unset).
+using System;
 using UnityEngine;
+
+public class OSNotificationPayload
+{
+	public string notificationID;
+}
+
+public class OSNotification
+{
+	public OSNotificationPayload payload;
+}
 
 public class OSNotificationOpenedResult
 {
+	public OSNotification notification;
 }
 
 public class OneSignal
@@ -44,6 +56,15 @@ public class OneSignal
 			return this;
 		}
 
-		public void EndInit() => Host.Print("[OneSignal] EndInit");
+		/// <summary>Hands the notification that opened the app, if any, to the opened handler.</summary>
+		public void EndInit()
+		{
+			Host.Print("[OneSignal] EndInit");
+			string id = Environment.GetEnvironmentVariable("NOTIFICATION_OPENED");
+			if (string.IsNullOrEmpty(id))
+				return;
+			Host.Print("[OneSignal] NotificationOpened " + id);
+			notificationOpenedDelegate?.Invoke(new OSNotificationOpenedResult { notification = new OSNotification { payload = new OSNotificationPayload { notificationID = id } } });
+		}
 	}
 }
