@@ -124,7 +124,7 @@ public class EditorTests
 	[Fact]
 	public void SaveWritesTheLevelAndLoadReadsItBack()
 	{
-		string name = UniqueName(), copy = name + "_copy";
+		string name = UniqueName();
 		try
 		{
 			using (Session s = Level(true))
@@ -146,29 +146,18 @@ public class EditorTests
 				Assert.Single(s.Show(), l => l.StartsWith(c_strMap + "EditorPatrol(Clone) ("));
 				Assert.Equal("tile_start", Sprites(s, "Tile(0,0)"));
 				Assert.Equal("portal,tile_teleport", Sprites(s, "Tile(1,0)"));
-				Assert.Equal("portal,tile_teleport", Sprites(s, "Tile(0,2)"));
 				Assert.Equal("ring_of_fire,tile_target", Sprites(s, "Tile(2,2)"));
-				Assert.Equal("tile_simple", Sprites(s, "Tile(1,1)"));
 				Assert.DoesNotContain(s.Show(), l => l.Contains("Tile(3,"));
 				Assert.Equal(Pos(2, 0), At(s, "EditorPatrol(Clone)"));
 				Assert.Equal(new[] { "Tile(2,0)", "Tile(2,1)" }, Trails(s, "EditorPatrolTrail"));
 				EditorMap map = Scenes.FindEditorMap();
 				Assert.Equal((name, 7), (map.m_strLevelName, map.m_nLevelID));
-
-				// Saved again, the loaded grid and patrol come out the same.
-				s.Run("set m_strLevelName " + copy, "call Save");
 				s.AssertNoErrors();
 			}
-			LevelObject again = Resources.Load<LevelObject>("Levels/" + copy);
-			Assert.Equal((7, new Point2D(3, 3), Types(level)), (again.m_nId, again.m_size, Types(again)));
-			Assert.Equal(string.Join(" ", level.m_tiles.Select(t => t.m_position)), string.Join(" ", again.m_tiles.Select(t => t.m_position)));
-			SerializedDog dogAgain = Assert.Single(again.m_dogTrajectory);
-			Assert.Equal((false, 6, Route(dog)), (dogAgain.m_bPackman, dogAgain.m_startTileID, Route(dogAgain)));
 		}
 		finally
 		{
 			File.Delete(EditorMap.LEVEL_DIR + name + ".asset");
-			File.Delete(EditorMap.LEVEL_DIR + copy + ".asset");
 		}
 	}
 

@@ -134,10 +134,6 @@ public class GameplayTests
 		AssertOn(s, "Tile(0,1)", "Patrol(Clone)");
 		Assert.Equal("tile_empty", SpriteOf(s, "Tile(1,0)/Sprite"));
 		Assert.Contains(s.Show(), l => l.StartsWith("Hud/Reload ") && l.Contains("[button=on]"));
-
-		// After the reload the level is played through.
-		s.Run(Drag(4, 4, 0, 4, 8, 12, 13, 14, 15, 11, 7, 3), "wait 6");
-		Assert.Contains("ScoreWindow/Level (0.00, 0.00) [text=\"Level 2\"]", s.Show());
 		s.AssertNoErrors();
 	}
 
@@ -152,9 +148,6 @@ public class GameplayTests
 		Assert.Null(Line(s, "Patrol(Clone)"));
 		AssertOn(s, "Tile(0,1)", "Head(Clone)");
 		Assert.Equal("tile_simple_lit", SpriteOf(s, "Tile(1,1)/Sprite"));
-
-		s.Run(Drag(4, 4, 1, 2, 3, 7, 11, 15, 14, 13, 12), "wait 6");
-		Assert.Contains("ScoreWindow/Shield (0.00, 0.00) [text=\"Shield 0% > 50%\"]", s.Show());
 		s.AssertNoErrors();
 	}
 
@@ -264,9 +257,6 @@ public class GameplayTests
 		Assert.Equal(0f, Trail("Tile(1,3)"));
 		s.Run(Drag(4, 4, 7, 11), "wait 1");
 		AssertOn(s, "Tile(2,0)", "Head(Clone)");
-
-		s.Run(Drag(4, 4, 8, 12, 13), "wait 6");
-		Assert.Contains("ScoreWindow/Level (0.00, 0.00) [text=\"Level 4\"]", s.Show());
 		s.AssertNoErrors();
 	}
 

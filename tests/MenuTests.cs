@@ -25,7 +25,7 @@ public class MenuTests
 	static string LevelText(Session s) => Line(s.Show(), "Hud/Level");
 
 	[Fact]
-	public void EscapeInLevelAsksToQuitAndYesOpensPackagesMenu()
+	public void EscapeAsksToQuitYesInLevelOpensPackagesMenuAndThereQuits()
 	{
 		using var s = Playing();
 		s.Run("key Escape");
@@ -35,11 +35,16 @@ public class MenuTests
 		Assert.False(Has(show, "Board"));
 		Assert.Contains("[button=on]", Line(show, "PackagesMenu/Packages/Package1"));
 		Assert.Contains("[button=off]", Line(show, "PackagesMenu/Packages/Package2"));
-		s.AssertNoErrors();
+		Assert.False(Host.s_quitRequested);
+		s.Run("key Escape");
+		Assert.Contains("Do you want to quit?", Line(s.Show(), "MessageWindow/Message"));
+		s.Run("click Yes");
+		Assert.True(s.Logged("[Application] Quit"));
+		Assert.True(Host.s_quitRequested);
 	}
 
 	[Fact]
-	public void PackageOpensLevelMenuWithLockedAndCurrentLevelsAndBackReturns()
+	public void PackageOpensLevelMenuWithLockedAndCurrentLevelsBackAndEscapeReturnAndPlayContinues()
 	{
 		using var s = OnLevel2();
 		ToPackagesMenu(s);
@@ -49,10 +54,13 @@ public class MenuTests
 		Assert.EndsWith("[button=on] [image=level_completed]", Line(show, "LevelsMenu/Levels/Level1"));
 		Assert.EndsWith("[button=on] [image=level_current]", Line(show, "LevelsMenu/Levels/Level2"));
 		Assert.Contains("[button=off]", Line(show, "LevelsMenu/Levels/Level3"));
-		s.Run("click Back", "wait 2");
+		s.Run("click Back", "wait 2", "click Package1", "wait 2", "key Escape", "wait 2");
 		show = s.Show();
 		Assert.True(Has(show, "PackagesMenu/Play"));
-		Assert.False(Has(show, "LevelsMenu"));
+		Assert.False(Has(show, "LevelsMenu") || Has(show, "MessageWindow"));
+		s.Run("click Play", "wait 2");
+		Assert.Contains("[text=\"2\"]", LevelText(s));
+		Assert.True(Has(s.Show(), "Board/Map/Patrol(Clone)"));
 		s.AssertNoErrors();
 	}
 
@@ -66,43 +74,6 @@ public class MenuTests
 		s.Run("click Close", "drag -1.15 -1.15 0 -1.15", "wait 1");
 		Assert.StartsWith("Board/Map/Head(Clone) (0.00, -1.15)", Line(s.Show(), "Board/Map/Head(Clone)"));
 		s.AssertNoErrors();
-	}
-
-	[Fact]
-	public void PlayContinuesTheLevelLastPlayed()
-	{
-		using var s = OnLevel2();
-		ToPackagesMenu(s);
-		s.Run("click Play", "wait 2");
-		Assert.Contains("[text=\"2\"]", LevelText(s));
-		Assert.True(Has(s.Show(), "Board/Map/Patrol(Clone)"));
-		s.AssertNoErrors();
-	}
-
-	[Fact]
-	public void EscapeInLevelMenuReturnsToPackagesMenu()
-	{
-		using var s = Playing();
-		ToPackagesMenu(s);
-		s.Run("click Package1", "wait 2", "key Escape", "wait 2");
-		var show = s.Show();
-		Assert.True(Has(show, "PackagesMenu"));
-		Assert.False(Has(show, "LevelsMenu"));
-		Assert.False(Has(show, "MessageWindow"));
-		s.AssertNoErrors();
-	}
-
-	[Fact]
-	public void EscapeInPackagesMenuAsksToQuitAndYesQuits()
-	{
-		using var s = Playing();
-		ToPackagesMenu(s);
-		s.Run("key Escape");
-		Assert.Contains("Do you want to quit?", Line(s.Show(), "MessageWindow/Message"));
-		Assert.False(Host.s_quitRequested);
-		s.Run("click Yes");
-		Assert.True(s.Logged("[Application] Quit"));
-		Assert.True(Host.s_quitRequested);
 	}
 
 	[Fact]

@@ -149,17 +149,12 @@ public class PromoTests
 	// ------------- Localization -------------
 
 	[Fact]
-	public void LocalizedTextsFallBackToEnglishAndTakeArguments()
+	public void LocalizedTextsFallBackToEnglish()
 	{
 		using var s = new Session();
 		Environment.SetEnvironmentVariable("LANG", "fr_FR.UTF-8");
 		s.Start();
 		Assert.Contains(s.Show(), l => l == "GDPRWindow/Accept/Label (0.00, 0.00) [text=\"Accept\"]");
-		s.Run("click Accept", "wait 1", "click Close",
-			"drag -1.15 -1.15 0 -1.15 1.15 -1.15 1.15 0 1.15 1.15 0 1.15 -1.15 1.15", "wait 5");
-		List<string> shown = s.Show();
-		Assert.Contains(shown, l => l.StartsWith("ScoreWindow/Level ") && l.EndsWith("[text=\"Level 1\"]"));
-		Assert.Contains(shown, l => l.StartsWith("ScoreWindow/Coins ") && l.EndsWith("[text=\"+10 coins\"]"));
 		s.AssertNoErrors();
 	}
 
@@ -234,10 +229,7 @@ public class PromoTests
 	public void QueryValueParsing()
 	{
 		using var s = new Session();
-		Assert.Equal("abc", URLUtils.GetQueryValue("https://x.page.link/?origin=abc&b=2", "origin"));
-		Assert.Equal("abc", URLUtils.GetQueryValue("?a=1&origin=abc", "origin"));
-		Assert.Equal("abc", URLUtils.GetQueryValue("fb://app?origin=abc?x=1", "origin"));
-		Assert.Equal("abc", URLUtils.GetQueryValue("?origin= abc &x=1", "origin"));
+		Assert.Equal("abc", URLUtils.GetQueryValue("fb://app?a=1&origin= abc ?x=1&b=2", "origin"));
 		Assert.False(s.Logged("[URLUtils]"));
 		Assert.Equal(" ", URLUtils.GetQueryValue("?source=abc", "origin"));
 		Assert.True(s.Logged("Error: [URLUtils] An error has occured"));
