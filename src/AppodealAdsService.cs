@@ -13,7 +13,11 @@ public class AppodealAdsService : IAdService, IInterstitialAdListener, IRewarded
 
     public AppodealAdsService(string strAndroidKey, string strIOSKey)
     {
+#if UNITY_IOS
+        m_appKey = strIOSKey;
+#else
         m_appKey = strAndroidKey;
+#endif
     }
     #endregion
 

@@ -260,6 +260,7 @@ public class CrossPromo : Singleton<CrossPromo>
             {
                 texture = new Texture2D(4, 4, TextureFormat.ARGB32, false);
                 www.LoadImageIntoTexture(texture);
+                www.Dispose();
                 texture.filterMode = FilterMode.Point;
 
                 // The file is written before the PlayerPrefs flag is set, so the flag is never set
@@ -268,6 +269,7 @@ public class CrossPromo : Singleton<CrossPromo>
                 SetCrossPromoSaved(RemoveSpecialCharacters(bundleID + url));
             } else {
                 Debug.LogError("URL error, aborting." + www.error);
+                www.Dispose();
                 // On failure no sprite is set, so isReady stays at its earlier value.
                 yield break;
             }
@@ -294,7 +296,7 @@ public class CrossPromo : Singleton<CrossPromo>
         // LoadImage, which accepts either format.
         byte[]      bytes   = texture.EncodeToPNG();
         FileStream  file    = File.Open(Application.persistentDataPath  + "/" + 
-                                        fileName + ".jpg", FileMode.OpenOrCreate, FileAccess.Write);
+                                        fileName + ".jpg", FileMode.Create, FileAccess.Write);
 
         BinaryWriter    binaryWriter = new BinaryWriter(file);
         binaryWriter.Write(bytes);
@@ -307,7 +309,7 @@ public class CrossPromo : Singleton<CrossPromo>
         Debug.Log("Loading cross promo image from cache with following fileName: " + fileName + ".jpg");
         Texture2D   texture = new Texture2D(4, 4, TextureFormat.ARGB32, false);
 
-        // Missing file returns null, so TryDownload falls back to downloading.
+        // A missing or unreadable file returns null, so TryDownload falls back to downloading.
         if (!File.Exists(Application.persistentDataPath + "/" + fileName + ".jpg"))
             return null;
 
@@ -317,11 +319,11 @@ public class CrossPromo : Singleton<CrossPromo>
         Byte[] bytes = new Byte[file.Length];
         file.Read(bytes, 0, (int) file.Length);
 
-        texture.LoadImage(bytes);
+        bool bLoaded = texture.LoadImage(bytes);
         file.Close();
         texture.filterMode = FilterMode.Point;
 
-        return texture;
+        return bLoaded ? texture : null;
     }
 
     /// <summary>

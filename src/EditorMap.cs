@@ -276,16 +276,14 @@ public class EditorMap : Singleton<EditorMap>
                     if (m_currentLoadedLevel.m_dogTrajectory.Count <= i)
                     {
                         m_currentLoadedLevel.m_dogTrajectory.Add(new SerializedDog());
-                        m_currentLoadedLevel.m_dogTrajectory[i].m_bPackman = (enemyPatrol.GetType() == typeof(EditorPackmanEnemyPatrol));
-                        m_currentLoadedLevel.m_dogTrajectory[i].m_startTileID = enemyPatrol.GetStartPoint();
-                        for (int j = 0; j < enemyPatrol.m_moves.Count; ++j)
-                        {
-                            m_currentLoadedLevel.m_dogTrajectory[i].m_dogTrajectory.Add(enemyPatrol.m_moves[j].m_position);
-                        }
                     }
-                    else
+                    // An existing entry is rewritten with the patrol's current route and start.
+                    m_currentLoadedLevel.m_dogTrajectory[i].m_dogTrajectory.Clear();
+                    m_currentLoadedLevel.m_dogTrajectory[i].m_bPackman = (enemyPatrol.GetType() == typeof(EditorPackmanEnemyPatrol));
+                    m_currentLoadedLevel.m_dogTrajectory[i].m_startTileID = enemyPatrol.GetStartPoint();
+                    for (int j = 0; j < enemyPatrol.m_moves.Count; ++j)
                     {
-                        m_currentLoadedLevel.m_dogTrajectory[i].m_dogTrajectory.Clear();
+                        m_currentLoadedLevel.m_dogTrajectory[i].m_dogTrajectory.Add(enemyPatrol.m_moves[j].m_position);
                     }
                 }
             }
@@ -411,7 +409,7 @@ public class EditorMap : Singleton<EditorMap>
             m_bChooseDogStart = false;
             m_dogHeads[m_nCurrentEnemyPatrol].AttachTo(tile);
         }
-		else if (m_bSetOtherPatrolStart)
+		else if (m_bSetOtherPatrolStart && m_dogHeads.Count > 0)
         {
             m_dogHeads[m_nCurrentEnemyPatrol].SetStartPoint(tile);
             m_bSetOtherPatrolStart = false;
@@ -452,9 +450,10 @@ public class EditorMap : Singleton<EditorMap>
             }
             else
             {
-                if (!m_bChooseDog)
+                if (!m_bChooseDog && m_dogHeads.Count > 0)
                 {
-                    // Route points are added only after a patrol has been chosen.
+                    // Route points are added only after a patrol has been chosen, and only while
+                    // one exists.
                     m_dogHeads[m_nCurrentEnemyPatrol].OnMoveTo(tile);
                 }
             }
@@ -592,7 +591,9 @@ public class EditorMap : Singleton<EditorMap>
             tile.Visit(false);
         }
 
-        m_editorHeads[m_nSelectedHead].OnHeadDeselected();
+        // No head is selected before the first capture, or after a new capture has fewer heads.
+        if (m_nSelectedHead < m_editorHeads.Count)
+            m_editorHeads[m_nSelectedHead].OnHeadDeselected();
         m_bSelectHead = true;
 
         if (m_currentLoadedLevel != null)

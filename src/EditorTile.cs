@@ -136,15 +136,15 @@ public class EditorTile : MonoBehaviour
     }
 
     /// <summary>
-    /// Reuses the last connection reporting isReady and instantiates only when none does: the ball
-    /// prefab for bCat, the patrol prefab otherwise.
+    /// Reuses the last ready connection of the asked kind and instantiates only when none is: the
+    /// ball prefab for bCat, the patrol prefab otherwise.
     /// </summary>
     public TileConnection GetConnectionInDir(Point2D direction, bool bCat = false)
     {
         TileConnection availableConnection = null;
         foreach (TileConnection connection in m_connectionList)
         {
-            if (connection.isReady)
+            if (connection.isReady && connection.isDogTrajectory != bCat)
             {
                 availableConnection = connection;
             }

@@ -134,6 +134,9 @@ public class EnemyPatrol : MonoBehaviour
             tempCol.a = 1;
             m_baseSprite.color = tempCol;
 
+            // DisableEnemyPatrol killed the idle spin and glow.
+            StartIdleAnim();
+
             // reset all of the tile connections
             for (int i = 0; i < m_moves.Count; ++i)
             {

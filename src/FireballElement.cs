@@ -12,6 +12,7 @@ public class FireballElement : MonoBehaviour
     protected Transform m_transform;      // the reference to the transform component
 
     protected bool m_bCanRotate;          // determines if this element can perform infinite rotation in updates
+    protected bool m_bIsDisappearing;     // set while the fade-out of Dissapear runs
 
     /// <summary>
     /// Function that handles the initialization of the needed data of a FireballElement
@@ -41,9 +42,12 @@ public class FireballElement : MonoBehaviour
     public virtual void Show()
     {
         // Already visible elements are left alone, so repeated calls do not restart the appear
-        // animation.
-        if (!gameObject.activeSelf)
+        // animation. A fade-out still running is finished first, so it cannot hide the element
+        // after this Show, and the element appears again.
+        if (!gameObject.activeSelf || m_bIsDisappearing)
         {
+            m_glowSprite.DOKill(true);
+            m_baseSprite.DOKill();
             m_baseSprite.transform.DOKill();
             m_baseSprite.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
 
@@ -100,11 +104,14 @@ public class FireballElement : MonoBehaviour
             m_transform = GetComponent<Transform>();
 
 
-        // Restored after deactivation so the next Show reads the full scale instead of 0.
+        // A scale-up still running is completed first, which restores the real scale. It is
+        // restored after deactivation so the next Show reads the full scale instead of 0.
+        m_transform.DOKill(true);
         Vector3 emptySpriteTransformScale = m_transform.localScale;
         m_baseSprite.transform.DOKill();
+        m_bIsDisappearing = true;
         m_transform.DOScale(0, MelriNor.Constants.FIREBALL_SCALE_DURATION).SetEase(Ease.OutSine);
         m_baseSprite.DOFade(0, MelriNor.Constants.FIREBALL_SCALE_DURATION).SetEase(Ease.OutSine);
-        m_glowSprite.DOFade(0, MelriNor.Constants.FIREBALL_SCALE_DURATION).SetEase(Ease.OutSine).OnComplete(() => { gameObject.SetActive(false); m_transform.localScale = emptySpriteTransformScale; });
+        m_glowSprite.DOFade(0, MelriNor.Constants.FIREBALL_SCALE_DURATION).SetEase(Ease.OutSine).OnComplete(() => { m_bIsDisappearing = false; gameObject.SetActive(false); m_transform.localScale = emptySpriteTransformScale; });
     }       // end of Disappear()
 }       //  end of FireballElement	class

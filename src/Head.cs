@@ -129,7 +129,7 @@ public class Head : MonoBehaviour
     {
         m_transform.DOKill();
         EndIdleAnimation();
-        m_transform.localPosition = m_startTile.transform.position;
+        m_transform.position = m_startTile.transform.position;
         gameObject.SetActive(false);
     }
 

@@ -149,6 +149,7 @@ public class MainAdsService : IAdService
             service.m_onAdClose -= AdClosed;
             service.m_onRewardedFinish -= RewardedFinished;
             service.m_onAdShow -= AdShown;
+            service.m_onRewardedClosed -= RewardAdClosed;
         }
     }
 

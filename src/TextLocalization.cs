@@ -27,7 +27,7 @@ public class TextLocalization : MonoBehaviour {
 	public virtual void SetString(string str) {
 		m_strKey = str;
 		if (m_text != null) { 
-			m_text.text = LocalizationService.GetLocalization(str);
+			m_text.text = Regex.Unescape(LocalizationService.GetLocalization(str));
 		}
 	}
 }
@@ -48,7 +48,7 @@ public class TextLocalizationWithArguments : TextLocalization {
 		m_strKey = str;
 
 		if (m_text != null) {
-			string strValue = LocalizationService.GetLocalization(str);
+			string strValue = Regex.Unescape(LocalizationService.GetLocalization(str));
 			if (strValue.Contains("%s")) {
 				strValue = strValue.Replace("%s", m_value);
 			}

@@ -41,11 +41,10 @@ public class TileConnection : MonoBehaviour
     }
 
     /// <summary>
-    /// Static, so every instance's Awake overwrites them, and all connections use the width and
-    /// position of whichever woke last.
+    /// This connection's width and position as it woke, which SliceInHalf slices from.
     /// </summary>
-    static float m_fInitialSizeX;
-    static Vector3 m_position;
+    float m_fInitialSizeX;
+    Vector3 m_position;
 
     /// <summary>
     /// Halves the width and shifts the centre a quarter of the original width toward +x, or toward

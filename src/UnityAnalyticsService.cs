@@ -5,7 +5,8 @@ using UnityEngine.Analytics;
 public class UnityAnalyticsService : IAnalyticsService
 {
     /// <summary>
-    /// Keeps the latest value per user-property name. A repeated name overwrites the earlier value.
+    /// Keeps the latest value per user-property name, sent with every event. A repeated name
+    /// overwrites the earlier value.
     /// </summary>
     private readonly Dictionary<string, string> c_userProperties = new Dictionary<string, string>();
 
@@ -55,17 +56,17 @@ public class UnityAnalyticsService : IAnalyticsService
 
     public void ReportEvent(string name)
     {
-        Analytics.CustomEvent(name);
+        Analytics.CustomEvent(name, new UnityAnalyticsDictionary().AddUserProperties(c_userProperties));
     }
 
     public void ReportEvent(string name, string parameterName, object value)
     {
-        Analytics.CustomEvent(name, new UnityAnalyticsDictionary().AddParameter(parameterName, value));
+        Analytics.CustomEvent(name, new UnityAnalyticsDictionary().AddParameter(parameterName, value).AddUserProperties(c_userProperties));
     }
 
     public void ReportEvent(string name, AnalyticsParameter[] parameters)
     {
-        Analytics.CustomEvent(name, UnityAnalyticsDictionary.FromAnalyticsParameters(parameters));
+        Analytics.CustomEvent(name, UnityAnalyticsDictionary.FromAnalyticsParameters(parameters).AddUserProperties(c_userProperties));
     }
 
     public void SetUserProperty(string name, string value)
@@ -78,12 +79,12 @@ public class UnityAnalyticsService : IAnalyticsService
     public void ReportLevelStarted(int nLvl)
     {
         // Unity's standard level events take the level index directly.
-        AnalyticsEvent.LevelStart(nLvl);
+        AnalyticsEvent.LevelStart(nLvl, new UnityAnalyticsDictionary().AddUserProperties(c_userProperties));
     }
 
     public void ReportLevelEnded(int nLvl)
     {
-        AnalyticsEvent.LevelComplete(nLvl);
+        AnalyticsEvent.LevelComplete(nLvl, new UnityAnalyticsDictionary().AddUserProperties(c_userProperties));
     }
 
 }

@@ -78,6 +78,23 @@ public class EditorTests
 	}
 
 	[Fact]
+	public void RoutesAndRecordingsKeepTheirOwnTrailsAndClicksWithNothingToActOnAreIgnored()
+	{
+		using var s = Editor3x3().Run("tap " + T(0, 0));
+		// No recording yet, and no patrol to move or route.
+		s.Run("call ClearHints", "call SetDogRoute", "call OnSetAnotherDogStart", "tap " + T(1, 1), "call OnSetAnotherDogStart", "tap " + T(1, 1), "call SetDogRoute");
+
+		// A cleared recording leaves ready ball trails on (0,0) and (1,0); a patrol routed there draws its own.
+		s.Run("call StartHintCapture", "tap " + T(0, 0), "tap " + T(1, 0), "call ClearHints", "call StartHintCapture", "call CreateNormalPatrol");
+		Select(s, "EditorPatrol(Clone)");
+		s.Run("tap " + T(0, 0), "tap " + T(1, 0), "tap " + T(1, 1));
+		Assert.Equal(new[] { "Tile(0,0)", "Tile(1,0)" }, Trails(s, "EditorPatrolTrail"));
+
+		s.Run("call ClearDogRoute", "tap " + T(2, 2));
+		s.AssertNoErrors();
+	}
+
+	[Fact]
 	public void HintCaptureMovesTheHeadThroughTeleportsWhilePatrolsStep()
 	{
 		using var s = Level(false);
@@ -152,6 +169,11 @@ public class EditorTests
 				Assert.Equal(new[] { "Tile(2,0)", "Tile(2,1)" }, Trails(s, "EditorPatrolTrail"));
 				EditorMap map = Scenes.FindEditorMap();
 				Assert.Equal((name, 7), (map.m_strLevelName, map.m_nLevelID));
+
+				// Saving the routes rewrites the loaded level's patrol entry: its route kept, its new start.
+				s.Run("call SetDogRoute", "call OnSetAnotherDogStart", "tap " + T(2, 1), "call SaveDogRoute");
+				SerializedDog saved = Assert.Single(map.m_currentLoadedLevel.m_dogTrajectory);
+				Assert.Equal((7, "(2,0) (2,1) (2,2)"), (saved.m_startTileID, Route(saved)));
 				s.AssertNoErrors();
 			}
 		}

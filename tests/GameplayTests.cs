@@ -108,6 +108,31 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void ABallInterruptedMidAnimationKeepsItsSizeAndShowsAgain()
+	{
+		using var s = new Session().Start().Run("click Accept", "wait 1");
+		FireballElement ball = Host.AllObjects().Select(go => go.GetComponent<FireballElement>())
+			.Single(b => b != null && b.transform.parent.parent.name == "Tile(1,0)");
+
+		// Disappearing while it grows in: it is back at full size for the next Show.
+		ball.Show();
+		s.Run("wait 0.1");
+		ball.Dissapear();
+		s.Run("wait 0.5");
+		Assert.Equal((false, Vector3.one), (ball.gameObject.activeSelf, ball.transform.localScale));
+
+		// Shown again while it fades out: it stays shown.
+		ball.Show();
+		s.Run("wait 0.5");
+		ball.Dissapear();
+		s.Run("wait 0.1");
+		ball.Show();
+		s.Run("wait 0.5");
+		Assert.Equal((true, Vector3.one, 1f), (ball.gameObject.activeSelf, ball.transform.localScale, ball.m_baseSprite.color.a));
+		s.AssertNoErrors();
+	}
+
+	[Fact]
 	public void PatrolStepsBothWaysAndBackOnUndoAndMeetingItBlowsUpTheBoard()
 	{
 		// p1_2: the patrol walks (1,1) (0,1) (0,2) from (0,1), back and forth.

@@ -213,6 +213,7 @@ public class PromoTests
 		Assert.False(s.Logged("uaSourceSet"));
 		s.Run("wait 10");
 		Assert.Equal(1, s.Count("[Firebase] LogEvent uaSourceSet deepLinkOrigin=newsletter"));
+		Assert.True(s.Logged("[UnityAnalytics] CustomEvent uaSourceSet deepLinkOrigin=newsletter UASource=newsletter"));
 		Assert.True(s.Logged("UA origin set to: newsletter"));
 
 		Environment.SetEnvironmentVariable("FB_DEFERRED_LINK", null);

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static readonly HttpClient s_client = new HttpClient();
 
@@ -51,6 +51,9 @@ namespace UnityEngine
 			if (!isDone) throw new InvalidOperationException("WWW is not finished downloading yet");
 			if (m_bytes != null) texture.LoadImage(m_bytes);
 		}
+
+		/// <summary>Frees the request; nothing is held here beyond the downloaded bytes.</summary>
+		public void Dispose() => m_bytes = null;
 
 		async Task Fetch()
 		{
