@@ -8,7 +8,6 @@ using AppodealAds.Unity.Common;
 /// </summary>
 public class AppodealAdsService : IAdService, IInterstitialAdListener, IRewardedVideoAdListener
 {
-    #region Item 1
     private string m_appKey;
 
     public AppodealAdsService(string strAndroidKey, string strIOSKey)
@@ -19,7 +18,6 @@ public class AppodealAdsService : IAdService, IInterstitialAdListener, IRewarded
         m_appKey = strAndroidKey;
 #endif
     }
-    #endregion
 
     public UnityEngine.Events.UnityAction m_onAdShow { get; set; }
     public UnityEngine.Events.UnityAction m_onAdClose { get; set; }
@@ -77,7 +75,6 @@ public class AppodealAdsService : IAdService, IInterstitialAdListener, IRewarded
     }
 
 
-    #region Item 4
     public void onInterstitialLoaded(bool isPrecache)
     {
         Debug.Log("OnInterstitialLoaded " + isPrecache);
@@ -160,7 +157,6 @@ public class AppodealAdsService : IAdService, IInterstitialAdListener, IRewarded
     {
         Debug.Log("onRewardedVideoExpired");
     }
-    #endregion
 
     public void SetAdRate(float fAdRate)
     {

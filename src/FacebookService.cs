@@ -57,7 +57,6 @@ public class FacebookService : Singleton<FacebookService>
         }
     }
 
-    #region Item 1
     public void LevelAchieved(int lvl)
     {
         var param = new Dictionary<string, object>();
@@ -65,14 +64,11 @@ public class FacebookService : Singleton<FacebookService>
         // fb_mobile_level_achieved and fb_level are Facebook's standard event and parameter names.
         FB.LogAppEvent("fb_mobile_level_achieved", null, param);
     }
-    #endregion
 
-    #region Item 2
     public void GameRated()
     {
         FB.LogAppEvent("fb_mobile_rate", null, null);
     }
-    #endregion
 
     /// <summary>
     /// Static wrappers that resolve the shared singleton instance.

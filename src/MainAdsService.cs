@@ -138,7 +138,6 @@ public class MainAdsService : IAdService
             m_onRewardedClosed.Invoke();
     }
 
-    #region Item 3
     /// <summary>
     /// This is a plain class, so Unity never calls this. It runs only when invoked explicitly.
     /// </summary>
@@ -161,5 +160,4 @@ public class MainAdsService : IAdService
         m_fAdRate = fAdRate;
         Debug.Log("Ad rate set to " + m_fAdRate);
     }
-    #endregion
 }
