@@ -41,7 +41,7 @@ public class CrossPromoModel
             // Limits the window to once per lifetime of this object.
             m_bCrossPromoShown = true;
             WindowFactory.CreateAndShowCrossWindow(onClose, GetCrossPromoData());
-            MainAnalyticsService.StaticReportEvent("crosspromotion_view");
+            MainAnalyticsService.StaticReportEvent(AnalyticsEventName.CROSS_SELL_SHOWN);
         }
     }
 

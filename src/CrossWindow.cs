@@ -27,7 +27,7 @@ public class CrossWindow : Window
 
 		Application.OpenURL(m_data.m_strAppURL);
 		GameplayInfo.Instance.m_save.SetCrossPromoClicked(m_data.m_strBundleID);
-		MainAnalyticsService.StaticReportEvent(MileFen.CROSS_SELL_CLICKED);
+		MainAnalyticsService.StaticReportEvent(AnalyticsEventName.CROSS_SELL_CLICKED);
 
 		Close(m_onClose);
 	}

@@ -47,8 +47,8 @@ public class DynamicLinksHandler : MonoBehaviour
             m_strOrigin = URLUtils.GetQueryValue(_delArgs.ReceivedDynamicLink.Url.Query, "origin");
             Debug.Log("Application run from following origin: " + m_strOrigin);
 
-            MainAnalyticsService.StaticReportEvent("deepLinkSourceOpened",
-                                                   "deepLinkOrigin", m_strOrigin);
+            MainAnalyticsService.StaticReportEvent(AnalyticsEventName.DEEP_LINK_SOURCE_OPEN,
+                                                   AnalyticsParameterName.DEEP_LINK_ORIGIN, m_strOrigin);
         }
         catch (Exception ex)
         {
@@ -68,18 +68,18 @@ public class DynamicLinksHandler : MonoBehaviour
         if (m_playerSave.m_strUASource == string.Empty)
         {
             // set UA source from dynamic link;
-            MainAnalyticsService.StaticSetUserProperty("UASource", m_strOrigin);
-            MainAnalyticsService.StaticReportEvent("uaSourceSet",
-                                                   "deepLinkOrigin", m_strOrigin);
+            MainAnalyticsService.StaticSetUserProperty(UserProperty.UA_SOURCE, m_strOrigin);
+            MainAnalyticsService.StaticReportEvent(AnalyticsEventName.UA_SOURCE_SET,
+                                                   AnalyticsParameterName.DEEP_LINK_ORIGIN, m_strOrigin);
             m_playerSave.m_strUASource = m_strOrigin;
 
             Debug.Log("UA origin set to: " + m_strOrigin);
         }
         else
         {
-            MainAnalyticsService.StaticSetUserProperty("UASource", m_playerSave.m_strUASource);
-            MainAnalyticsService.StaticReportEvent("uaSourceSet",
-                                                   "deepLinkOrigin", m_playerSave.m_strUASource);
+            MainAnalyticsService.StaticSetUserProperty(UserProperty.UA_SOURCE, m_playerSave.m_strUASource);
+            MainAnalyticsService.StaticReportEvent(AnalyticsEventName.UA_SOURCE_SET,
+                                                   AnalyticsParameterName.DEEP_LINK_ORIGIN, m_playerSave.m_strUASource);
             Debug.Log("UA Origin set from save to: " + m_playerSave.m_strUASource);
         }
     }

@@ -46,7 +46,7 @@ public class HudController : MonoBehaviour
 	/// </summary>
 	private void OnHintPressed()
 	{
-		MainAnalyticsService.StaticReportEvent(MileFen.HINTS_BUTTON_CLICKED);
+		MainAnalyticsService.StaticReportEvent(AnalyticsEventName.HINTS_BUTTON_CLICKED);
 		PlayerSave save = GameplayInfo.Instance.m_save;
 		if (!save.IsHintFreeCompleted() || MapController.Instance.m_hintService.m_bHintRightsAcquired || save.m_bHasNoAdsAndHints)
 		{
@@ -57,13 +57,13 @@ public class HudController : MonoBehaviour
 		else
 		{
 			WindowFactory.CreateAndShowMessageWindow("HINT_MESSAGE", true, true,
-				() => MainAnalyticsService.StaticReportEvent(MileFen.HINTS_BUTTON_NO_CLICKED), null, OnHintYes);
+				() => MainAnalyticsService.StaticReportEvent(AnalyticsEventName.HINTS_BUTTON_NO_CLICKED), null, OnHintYes);
 		}
 	}
 
 	private void OnHintYes()
 	{
-		MainAnalyticsService.StaticReportEvent(MileFen.HINTS_BUTTON_YES_CLICKED);
+		MainAnalyticsService.StaticReportEvent(AnalyticsEventName.HINTS_BUTTON_YES_CLICKED);
 		MainAdsService ads = GameController.Instance.m_adsService;
 		if (!ads.IsRewardedVideoReady())
 			return;
@@ -77,7 +77,7 @@ public class HudController : MonoBehaviour
 		GameController.Instance.m_adsService.m_onRewardedFinish -= OnHintRewardedFinish;
 		HintService hintService = MapController.Instance.m_hintService;
 		hintService.m_bHintRightsAcquired = hintService.m_bEnabled = true;
-		MainAnalyticsService.StaticReportEvent(MileFen.HINT_REWARD_PUZZLE_SOLUTION);
+		MainAnalyticsService.StaticReportEvent(AnalyticsEventName.HINT_REWARD_PUZZLE_SOLUTION);
 		CallOnHint();
 	}
 

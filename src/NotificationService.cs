@@ -27,9 +27,9 @@ public class NotificationService : MonoBehaviour
 			return;
 
 		m_bHasPendingReward = true;
-		MainAnalyticsService.StaticReportEvent(MileFen.NOTIFICATION_CLICKED, new AnalyticsParameter[] {
-			new AnalyticsParameter(MileFenParameter.NOTIFICATION_ID, s_strOpenedNotificationID),
-			new AnalyticsParameter(MileFenParameter.NOTIFICATION_TIME, DateTime.Now.Hour) });
+		MainAnalyticsService.StaticReportEvent(AnalyticsEventName.NOTIFICATION_CLICKED, new AnalyticsParameter[] {
+			new AnalyticsParameter(AnalyticsParameterName.NOTIFICATION_ID, s_strOpenedNotificationID),
+			new AnalyticsParameter(AnalyticsParameterName.NOTIFICATION_TIME, DateTime.Now.Hour) });
 		s_strOpenedNotificationID = null;
 	}
 

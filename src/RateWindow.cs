@@ -15,10 +15,10 @@ public class RateWindow : Window
 		m_onClose = onClose;
 		AddText("Message", "RATE_MESSAGE");
 		AddButton("Rate", "RATE", OnRate);
-		AddButton("NotNow", "NOT_NOW", () => Answer(MileFen.RATE_MESSAGE_NOTNOW_CLICKED, false));
-		AddButton("Never", "NEVER", () => Answer(MileFen.RATE_MESSAGE_NEVER_CLICKED, true));
+		AddButton("NotNow", "NOT_NOW", () => Answer(AnalyticsEventName.RATE_MESSAGE_NOTNOW_CLICKED, false));
+		AddButton("Never", "NEVER", () => Answer(AnalyticsEventName.RATE_MESSAGE_NEVER_CLICKED, true));
 
-		MainAnalyticsService.StaticReportEvent(MileFen.RATE_MESSAGE_SHOWN);
+		MainAnalyticsService.StaticReportEvent(AnalyticsEventName.RATE_MESSAGE_SHOWN);
 	}
 
 	private void OnRate()
@@ -27,7 +27,7 @@ public class RateWindow : Window
 			return;
 
 		Application.OpenURL(STORE_URL);
-		Answer(MileFen.RATE_MESSAGE_GIVE5_CLICKED, true);
+		Answer(AnalyticsEventName.RATE_MESSAGE_GIVE5_CLICKED, true);
 	}
 
 	private void Answer(string strEvent, bool bDisablePrompt)

@@ -41,7 +41,7 @@ public class ScoreWindow : Window
 		if (!ads.IsRewardedVideoReady())
 			return;
 
-		MainAnalyticsService.StaticReportEvent(MileFen.SCORE_COINS_CLICKED);
+		MainAnalyticsService.StaticReportEvent(AnalyticsEventName.SCORE_COINS_CLICKED);
 		m_watchButton.interactable = false;
 		ads.m_onRewardedFinish += OnRewardedFinish;
 		ads.ShowRewardedVideo();

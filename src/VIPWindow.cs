@@ -26,13 +26,13 @@ public class VIPWindow : Window
 
 		AddButton("Close", "close", OnClosePressed);
 
-		MainAnalyticsService.StaticReportEvent(MileFen.IAP_WINDOW_SHOWN);
+		MainAnalyticsService.StaticReportEvent(AnalyticsEventName.IAP_WINDOW_SHOWN);
 	}
 
 	private void OnClosePressed()
 	{
 		if (!IsClosed)
-			MainAnalyticsService.StaticReportEvent(MileFen.IAP_WINDOW_CLOSED);
+			MainAnalyticsService.StaticReportEvent(AnalyticsEventName.IAP_WINDOW_CLOSED);
 
 		Close(m_onClose);
 	}

@@ -4,7 +4,7 @@ namespace MelriNor
 	/// Event names sent to Firebase Analytics. Reports see the string value, not the constant name.
 	/// Editing a value starts a new event and splits its history; renaming a constant does not.
 	/// </summary>
-	public static class MileFen
+	public static class AnalyticsEventName
 	{
 		public const string APP_START = "appStart";
 

@@ -4,7 +4,7 @@ namespace MelriNor
 	/// Parameter keys attached to events. As consts they are compiled into each caller, so rebuild
 	/// everything that reads one after changing it.
 	/// </summary>
-	public static class MileFenParameter
+	public static class AnalyticsParameterName
 	{
 		public const string CURRENT_LEVEL_ID = "currentLevelID";
 
