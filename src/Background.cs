@@ -28,10 +28,10 @@ public class Background : MonoBehaviour
             Vector3 vScale = m_background.transform.localScale;
             // Ratio of screen width to reference width. For example, 1440 / 1080 ≈ 1.33 widens the
             // sprite by 1.33. Screens narrower than the reference keep the original scale.
-            float fScreenToScreenResolution = (float)(Screen.width / m_referenceResolution.x);
-            if (fScreenToScreenResolution > 1.0f)
+            float fScreenToReferenceRatio = (float)(Screen.width / m_referenceResolution.x);
+            if (fScreenToReferenceRatio > 1.0f)
             {
-                vScale.x = vScale.x * fScreenToScreenResolution;
+                vScale.x = vScale.x * fScreenToReferenceRatio;
                 // y is set to the scaled x. For example, a scale of (1, 1.5) at ratio 1.2 becomes
                 // (1.2, 1.2).
                 vScale.y = vScale.x; //keep aspect ratio 

@@ -82,17 +82,17 @@ public class CrossPromo : Singleton<CrossPromo>
 
     private void PrepareAndSendRequestForAvailablePromo()
     {
-        List <string> URLS = new List<string>();
+        List <string> bundleIDs = new List<string>();
 
         if (m_downloadedData.m_crossPromoDataArray != null)
         {
             foreach (RemoteSingleCrossPromoData data in m_downloadedData.m_crossPromoDataArray)
-                URLS.Add(data.m_strBundleID);
+                bundleIDs.Add(data.m_strBundleID);
 
             // Availability is decided by the listener, which has to answer through SetAvailable.
             // With no listener, nothing is ever picked and isReady stays false.
             if (s_showAvailabilityRequest != null)
-                s_showAvailabilityRequest(URLS);
+                s_showAvailabilityRequest(bundleIDs);
             else
                 Debug.Log("There is noone to listen to request! Aborting cross promo initialization");
         } else {

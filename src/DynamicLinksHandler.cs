@@ -40,11 +40,11 @@ public class DynamicLinksHandler : MonoBehaviour
     {
         try
         {
-            var _delArgs = args as ReceivedDynamicLinkEventArgs;
+            var linkArgs = args as ReceivedDynamicLinkEventArgs;
 
             // Only the origin query value is kept. Any exception here leaves the previous origin,
             // "default" at first.
-            m_strOrigin = URLUtils.GetQueryValue(_delArgs.ReceivedDynamicLink.Url.Query, "origin");
+            m_strOrigin = URLUtils.GetQueryValue(linkArgs.ReceivedDynamicLink.Url.Query, "origin");
             Debug.Log("Application run from following origin: " + m_strOrigin);
 
             MainAnalyticsService.StaticReportEvent(AnalyticsEventName.DEEP_LINK_SOURCE_OPEN,

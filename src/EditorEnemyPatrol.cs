@@ -145,9 +145,9 @@ public class EditorEnemyPatrol : MonoBehaviour
     {
         FetchScale();
         m_moves.Add(tile);
-        var position = new Point2D(tile.m_position.x - m_attachedToTile.m_position.x, tile.m_position.y - m_attachedToTile.m_position.y);
+        var tileOffset = new Point2D(tile.m_position.x - m_attachedToTile.m_position.x, tile.m_position.y - m_attachedToTile.m_position.y);
         var headPosVector = (Vector2) (tile.m_boxCollider.transform.position - m_attachedToTile.m_boxCollider.transform.position);
-        var connection = m_attachedToTile.GetConnectionInDir(position, false);
+        var connection = m_attachedToTile.GetConnectionInDir(tileOffset, false);
         connection.SetSizeHeight(headPosVector.magnitude / m_scale.x + 0.05f);
         connection.transform.rotation = Quaternion.Euler(0, 0, -Point2D.GetVectorAngle(headPosVector));
         m_attachedToTile = tile;

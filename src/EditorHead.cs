@@ -68,14 +68,14 @@ public class EditorHead : MonoBehaviour
     {
         var overlayMovement = new Vector2(direction.x * m_offsetVector.x, direction.y * m_offsetVector.y);
         var movementVector = pos - tilePosition;
-        var overlayHypotenuse = movementVector.magnitude;
-        var cosAngle = Vector2.Angle(movementVector, overlayMovement);
+        var hypotenuse = movementVector.magnitude;
+        var angle = Vector2.Angle(movementVector, overlayMovement);
         // Projects the pointer offset onto the move direction, capped at the offset along it. With
         // direction (1,0), offset (0.5,0.5) and the pointer at (0.3,0.4) from the tile, the result
         // is (0.3,0).
-        var hypotenuse = overlayHypotenuse * Mathf.Cos(cosAngle * Mathf.Deg2Rad);
+        var projectedLength = hypotenuse * Mathf.Cos(angle * Mathf.Deg2Rad);
 
-        return Vector2.ClampMagnitude(overlayMovement, hypotenuse);
+        return Vector2.ClampMagnitude(overlayMovement, projectedLength);
     }
 
     public void OnHeadSelected()

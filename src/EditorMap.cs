@@ -69,7 +69,7 @@ public class EditorMap : Singleton<EditorMap>
 
     public static TileTypeConfig GetTileTypeConfig(int nType)
     {
-        return Singleton<EditorMap>.Instance.m_tileConfig.GetTileConfigContainer(nType);
+        return Singleton<EditorMap>.Instance.m_tileConfig.GetTileTypeConfig(nType);
     }
 
     /// <summary>
@@ -250,8 +250,8 @@ public class EditorMap : Singleton<EditorMap>
         m_currentLoadedLevel.m_nId = m_nLevelID;
         m_currentLoadedLevel.name = m_strLevelName;
 
-        string levelName = LEVEL_DIR + m_strLevelName + ".asset";
-        UnityEditor.AssetDatabase.CreateAsset(m_currentLoadedLevel, levelName);
+        string strAssetPath = LEVEL_DIR + m_strLevelName + ".asset";
+        UnityEditor.AssetDatabase.CreateAsset(m_currentLoadedLevel, strAssetPath);
     }
 
     /// <summary>

@@ -65,7 +65,7 @@ public class FireballElement : MonoBehaviour
 
             // The real scale is saved before zeroing. The scale-up overshoots to 1.1 and then
             // snaps back to this value.
-            Vector3 emptySpriteTransformScale = m_transform.localScale;
+            Vector3 fullScale = m_transform.localScale;
 
             m_transform.localScale = Vector3.zero;
             m_transform.DOKill();
@@ -81,7 +81,7 @@ public class FireballElement : MonoBehaviour
             m_glowSprite.DOFade(1, MelriNor.Constants.FIREBALL_SCALE_DURATION).SetEase(Ease.OutSine);
 
             // Image scale up until a point where animation has just finishes and a transition to making it a child of the head and boom
-            m_transform.DOScale(1.1f, MelriNor.Constants.FIREBALL_SCALE_DURATION).SetEase(Ease.OutSine).OnComplete(() => { m_transform.localScale = emptySpriteTransformScale; });
+            m_transform.DOScale(1.1f, MelriNor.Constants.FIREBALL_SCALE_DURATION).SetEase(Ease.OutSine).OnComplete(() => { m_transform.localScale = fullScale; });
         }  
     }       //  end of Show()
 
@@ -107,11 +107,11 @@ public class FireballElement : MonoBehaviour
         // A scale-up still running is completed first, which restores the real scale. It is
         // restored after deactivation so the next Show reads the full scale instead of 0.
         m_transform.DOKill(true);
-        Vector3 emptySpriteTransformScale = m_transform.localScale;
+        Vector3 fullScale = m_transform.localScale;
         m_baseSprite.transform.DOKill();
         m_bIsDisappearing = true;
         m_transform.DOScale(0, MelriNor.Constants.FIREBALL_SCALE_DURATION).SetEase(Ease.OutSine);
         m_baseSprite.DOFade(0, MelriNor.Constants.FIREBALL_SCALE_DURATION).SetEase(Ease.OutSine);
-        m_glowSprite.DOFade(0, MelriNor.Constants.FIREBALL_SCALE_DURATION).SetEase(Ease.OutSine).OnComplete(() => { m_bIsDisappearing = false; gameObject.SetActive(false); m_transform.localScale = emptySpriteTransformScale; });
+        m_glowSprite.DOFade(0, MelriNor.Constants.FIREBALL_SCALE_DURATION).SetEase(Ease.OutSine).OnComplete(() => { m_bIsDisappearing = false; gameObject.SetActive(false); m_transform.localScale = fullScale; });
     }       // end of Disappear()
 }       //  end of FireballElement	class

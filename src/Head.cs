@@ -692,13 +692,13 @@ public class Head : MonoBehaviour
         foreach (MoveData m in m_moves)
         {
             Vector2 distance = m.m_destination.m_boxCollider.transform.position - m.m_source.m_boxCollider.transform.position;
-            TileConnection m_currentTrail = m.m_source.GetEmptyConnectionForDir(m.m_direction);
-            if (m_currentTrail != null)
+            TileConnection trail = m.m_source.GetEmptyConnectionForDir(m.m_direction);
+            if (trail != null)
             {
                 // Trail length is the world distance divided by the x scale, plus 0.05 so
                 // neighbouring trails overlap slightly.
-                m_currentTrail.SetSizeHeight((distance.magnitude / m_scale.x) + 0.05f);
-                m_currentTrail.transform.rotation = Quaternion.Euler(0f, 0f, -Point2D.GetVectorAngle(distance));
+                trail.SetSizeHeight((distance.magnitude / m_scale.x) + 0.05f);
+                trail.transform.rotation = Quaternion.Euler(0f, 0f, -Point2D.GetVectorAngle(distance));
             }
         }
     }

@@ -114,28 +114,28 @@ public class HintService
     /// </summary>
     private HintData ValidateOneTipMoves(Head head)
     {
-        List<MoveData> currentHintMoves = head.m_actualMoves;
+        List<MoveData> playedMoves = head.m_actualMoves;
         List<MoveData> hintMoves = head.m_hints;
 
-        for (int nCurrentMove = 0; nCurrentMove < currentHintMoves.Count; nCurrentMove++)
+        for (int nCurrentMove = 0; nCurrentMove < playedMoves.Count; nCurrentMove++)
         {
             if (hintMoves.Count < nCurrentMove + 1 ||
-                currentHintMoves[nCurrentMove].m_destination.m_nId != hintMoves[nCurrentMove].m_destination.m_nId)
+                playedMoves[nCurrentMove].m_destination.m_nId != hintMoves[nCurrentMove].m_destination.m_nId)
             {
-                foreach (Head patrolHead in m_mapController.m_heads)
+                foreach (Head otherHead in m_mapController.m_heads)
                 {
                     // When a head already sits on that source tile, tapping it would undo nothing,
                     // so the hint steps back one move; at move 0 it names that move's destination.
-                    if (patrolHead.m_attachedToTile.m_position == currentHintMoves[nCurrentMove].m_source.m_position)
+                    if (otherHead.m_attachedToTile.m_position == playedMoves[nCurrentMove].m_source.m_position)
                     {
                         if (nCurrentMove == 0)
-                            return new HintData(head.m_nId, currentHintMoves[0].m_destination.m_nId, true);
+                            return new HintData(head.m_nId, playedMoves[0].m_destination.m_nId, true);
                         nCurrentMove--; // go back one move, to avoid a futile undo
                         break;
                     }
                 }
 
-                return new HintData(head.m_nId, currentHintMoves[nCurrentMove].m_source.m_nId, true);
+                return new HintData(head.m_nId, playedMoves[nCurrentMove].m_source.m_nId, true);
             }
         }
         return null;
@@ -161,11 +161,11 @@ public class HintService
     /// </summary>
     private HintData FindOneTipMove(Head head, bool explicitTutorial)
     {
-        List<MoveData> currentHintMoves = head.m_actualMoves;
+        List<MoveData> playedMoves = head.m_actualMoves;
         List<MoveData> hintMoves = head.m_hints;
 
         // Played count equal to the solution count means this head has nothing left to suggest.
-        if (currentHintMoves.Count == hintMoves.Count)
+        if (playedMoves.Count == hintMoves.Count)
         {
             return null;
         }
@@ -174,32 +174,32 @@ public class HintService
         {
             // Tutorial forces the hint at moves 0 and 3 to the destination one step ahead, which
             // needs at least that many solution moves.
-            if (currentHintMoves.Count == 0 || currentHintMoves.Count == 3)
+            if (playedMoves.Count == 0 || playedMoves.Count == 3)
             {
-                return new HintData(head.m_nId, hintMoves[currentHintMoves.Count + 1].m_destination.m_nId, false);
+                return new HintData(head.m_nId, hintMoves[playedMoves.Count + 1].m_destination.m_nId, false);
             }
         }
-        Point2D currentMove = hintMoves[currentHintMoves.Count].m_direction;
-        int toMove = currentHintMoves.Count;
+        Point2D direction = hintMoves[playedMoves.Count].m_direction;
+        int toMove = playedMoves.Count;
         for (; toMove < hintMoves.Count; toMove++)
         {
             // Direction changed
             // or next tile is a teleport
-            if (currentMove != hintMoves[toMove].m_direction ||
-                (toMove != currentHintMoves.Count && hintMoves[toMove].m_source.GetType() == typeof(TileTeleportController)))
+            if (direction != hintMoves[toMove].m_direction ||
+                (toMove != playedMoves.Count && hintMoves[toMove].m_source.GetType() == typeof(TileTeleportController)))
             {
                 return new HintData(head.m_nId, hintMoves[toMove - 1].m_destination.m_nId, false);
             }
         }
         // Loop ran to the end without a break, so the whole remaining solution is one run and the
         // final destination is the hint.
-        if (toMove != currentHintMoves.Count) // Last move was reached
+        if (toMove != playedMoves.Count) // Last move was reached
         {
             return new HintData(head.m_nId, hintMoves[hintMoves.Count - 1].m_destination.m_nId, false);
         }
         else
         {
-            return new HintData(head.m_nId, hintMoves[currentHintMoves.Count].m_destination.m_nId, false);
+            return new HintData(head.m_nId, hintMoves[playedMoves.Count].m_destination.m_nId, false);
         }
 
     }

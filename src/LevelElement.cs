@@ -13,12 +13,12 @@ public class LevelElement : ButtonOnPressCallParent
 
     public static UnityAction<int> s_onLevelPressed;
 
-    public void Initialize(int nID, string nDisplayNo, bool bCurent, bool bLocked)
+    public void Initialize(int nID, string strDisplayNo, bool bCurent, bool bLocked)
     {
         m_nID = nID;
         if (m_levelID != null) 
         {
-            m_levelID.text = nDisplayNo;
+            m_levelID.text = strDisplayNo;
         }
 
         // Locked elements get no click callback and interaction is disabled.

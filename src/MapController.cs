@@ -223,12 +223,12 @@ public class MapController : Singleton<MapController>
 
                 // A start id of 0 or less falls back to the first trajectory tile, so tile 0
                 // cannot be picked explicitly as a start.
-                TileController startTileID = levelObject.m_dogTrajectory[nDogIndex].m_startTileID > 0 ?
+                TileController startTile = levelObject.m_dogTrajectory[nDogIndex].m_startTileID > 0 ?
                     m_mapTiles[levelObject.m_dogTrajectory[nDogIndex].m_startTileID] : tileTrajectory[0]; // Default the first of the patrol
 
                 m_dogHeads.Add(levelObject.m_dogTrajectory[nDogIndex].m_bPackman ?
-                    m_tileConfig.CreateGamePackmanEnemyPatrol(tileTrajectory, startTileID, transform) :
-                    m_tileConfig.CreateGameEnemyPatrol(tileTrajectory, startTileID, transform));
+                    m_tileConfig.CreateGamePackmanEnemyPatrol(tileTrajectory, startTile, transform) :
+                    m_tileConfig.CreateGameEnemyPatrol(tileTrajectory, startTile, transform));
             }
         }
 
@@ -377,13 +377,13 @@ public class MapController : Singleton<MapController>
     }
 
     // ------------- Links ------------- 
-    public void OnCollisionTiggeredMove(int nFromTileId, Head head)
+    public void OnCollisionTiggeredMove(int nTargetTileId, Head head)
     {
         Point2D moveDir = Point2D.QuantifyVector(head.m_attachedToTile.transform.position,
-            m_mapTiles[nFromTileId].transform.position, typeof(Direction));
-        TileController source = m_mapTiles[nFromTileId];
+            m_mapTiles[nTargetTileId].transform.position, typeof(Direction));
+        TileController target = m_mapTiles[nTargetTileId];
 
-        head.GoToMovedState(source, moveDir, false);
+        head.GoToMovedState(target, moveDir, false);
     }
 
     public void OnRefreshLinks()

@@ -40,10 +40,10 @@ public static class RemoteConfig
 				settings.IsDeveloperMode = true;
 				FirebaseRemoteConfig.Settings = settings;
 
-				bool flag = FirebaseRemoteConfig.ActivateFetched();
+				bool bActivated = FirebaseRemoteConfig.ActivateFetched();
 				Debug.Log("ActivateFetched()");
 				// Listeners are told only when new fetched values were actually activated.
-				if (flag && m_onChange != null) {
+				if (bActivated && m_onChange != null) {
 					m_onChange();
 				}
 			} catch (Exception ex) {

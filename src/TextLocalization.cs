@@ -63,13 +63,13 @@ public class TextLocalizationWithArguments : TextLocalization {
 	/// </summary>
 	public void UpdateLocalizedText()	{
 		if (m_text != null && m_value != string.Empty) {
-			string strDealFinalDesc = m_text.text;
-			if (strDealFinalDesc.Contains("%d")) {
-				strDealFinalDesc = strDealFinalDesc.Replace("%d", m_value);
-			} else if (strDealFinalDesc.Contains("%s")) {
-				strDealFinalDesc = strDealFinalDesc.Replace("%s", m_value);
+			string strText = m_text.text;
+			if (strText.Contains("%d")) {
+				strText = strText.Replace("%d", m_value);
+			} else if (strText.Contains("%s")) {
+				strText = strText.Replace("%s", m_value);
 			}
-			m_text.text = strDealFinalDesc;
+			m_text.text = strText;
 		}
 	}
 }

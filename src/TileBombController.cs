@@ -179,8 +179,8 @@ public class TileBombController : TileController
             m_numberSprite.gameObject.SetActive(true);
             int nFirstNumber = m_nExplodeAfterMoves / 10;
             m_numberSprite.sprite = TileController.s_mapController.m_tileConfig.m_nNumberSprites[nFirstNumber];
-            nFirstNumber = m_nExplodeAfterMoves - nFirstNumber * 10;
-            m_number2Sprite.sprite = TileController.s_mapController.m_tileConfig.m_nNumberSprites[nFirstNumber];
+            int nSecondNumber = m_nExplodeAfterMoves - nFirstNumber * 10;
+            m_number2Sprite.sprite = TileController.s_mapController.m_tileConfig.m_nNumberSprites[nSecondNumber];
             m_number2Sprite.transform.localPosition = new Vector3(m_fXSecondNumber, pos2.y, pos2.z);
         }
         else

@@ -98,7 +98,7 @@ public class TileConfigContainer : ScriptableObject
     [SerializeField]
     public DiscoBall m_discoBallPrefab;
 
-    public TileTypeConfig GetTileConfigContainer(int nType)
+    public TileTypeConfig GetTileTypeConfig(int nType)
     {
         return m_tileConfiguration[nType];
     }
@@ -153,10 +153,10 @@ public class TileConfigContainer : ScriptableObject
     /// </summary>
     public EnemyPatrol CreateGameEnemyPatrol(List<TileController> dogTrajectory, TileController startTile, Transform parent)
     {
-        EnemyPatrol editorEnemyPatrol = Instantiate(m_gameEnemyPatrolPrefab, parent);
-        editorEnemyPatrol.Initialize(dogTrajectory, startTile);
-        editorEnemyPatrol.transform.localScale = dogTrajectory[0].transform.localScale;
-        return editorEnemyPatrol;
+        EnemyPatrol enemyPatrol = Instantiate(m_gameEnemyPatrolPrefab, parent);
+        enemyPatrol.Initialize(dogTrajectory, startTile);
+        enemyPatrol.transform.localScale = dogTrajectory[0].transform.localScale;
+        return enemyPatrol;
     }
 
     public PackmanEnemyPatrol CreateGamePackmanEnemyPatrol(List<TileController> dogTrajectory, TileController startTile, Transform parent)
@@ -502,24 +502,24 @@ public class TileConfigContainer : ScriptableObject
     /// </summary>
     public FireballElement CreateFireballElement(Transform parent, CustomizableShopElement element)
     {
-        FireballElement fireballPrefab = Instantiate(m_fireballPrefab, parent);
-        fireballPrefab.transform.localPosition = new Vector3(0f, 0f, 0f);
-        fireballPrefab.Initialize(element);
-        return fireballPrefab;
+        FireballElement fireball = Instantiate(m_fireballPrefab, parent);
+        fireball.transform.localPosition = new Vector3(0f, 0f, 0f);
+        fireball.Initialize(element);
+        return fireball;
     }
 
     public EyeBall CreateEyeBallElement(Transform parent, CustomizableShopElement element)
     {
-        EyeBall eyePrefab = Instantiate(m_eyeBallPrefab, parent);
-        eyePrefab.transform.localPosition = new Vector3(0f, 0f, 0f);
-        eyePrefab.Initialize(element);
-        return eyePrefab;
+        EyeBall eyeBall = Instantiate(m_eyeBallPrefab, parent);
+        eyeBall.transform.localPosition = new Vector3(0f, 0f, 0f);
+        eyeBall.Initialize(element);
+        return eyeBall;
     }
     public DiscoBall CreateDiscoBallElement(Transform parent, CustomizableShopElement element)
     {
-        DiscoBall discoPrefab = Instantiate(m_discoBallPrefab, parent);
-        discoPrefab.transform.localPosition = new Vector3(0f, 0f, 0f);
-        discoPrefab.Initialize(element);
-        return discoPrefab;
+        DiscoBall discoBall = Instantiate(m_discoBallPrefab, parent);
+        discoBall.transform.localPosition = new Vector3(0f, 0f, 0f);
+        discoBall.Initialize(element);
+        return discoBall;
     }
 }

@@ -5,7 +5,7 @@ public class TileTeleportController : TileController {
 	public SpriteRenderer m_otherPortal;
 	public int m_nTargetTileID;
 
-	public override void Initialize(TileTypeConfig config, FireballElement ball, Point2D pos, int nId, int nTargetID) {
+	public override void Initialize(TileTypeConfig config, FireballElement ball, Point2D pos, int nId, int nExplodeTime) {
 		base.Initialize(config, ball, pos, nId);
 		StartAnim();
     }
