@@ -28,7 +28,7 @@ public class Background : MonoBehaviour
             Vector3 vScale = m_background.transform.localScale;
             // Ratio of screen width to reference width. For example, 1440 / 1080 ≈ 1.33 widens the
             // sprite by 1.33. Screens narrower than the reference keep the original scale.
-            float fScreenToReferenceRatio = (float)(Screen.width / m_referenceResolution.x);
+            float fScreenToReferenceRatio = Screen.width / m_referenceResolution.x;
             if (fScreenToReferenceRatio > 1.0f)
             {
                 vScale.x = vScale.x * fScreenToReferenceRatio;
@@ -45,17 +45,13 @@ public class Background : MonoBehaviour
             // the next sprite is taken instead.
             if (m_nBackgroundID == -1)
             {
-                Sprite background = null;
-
                 PopulateAvailableBackgrounds();
 
                 // This overrides the last index chosen by PopulateAvailableBackgrounds, so the
                 // first level always shows element 0.
                 m_nBackgroundID = 0;
 
-                background = m_availableBackgrounds[m_nBackgroundID];
-
-                m_background.sprite = background;
+                m_background.sprite = m_availableBackgrounds[m_nBackgroundID];
                 if (!m_backgroundFX.isPlaying)
                     m_backgroundFX.Play();
             }

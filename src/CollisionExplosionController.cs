@@ -13,9 +13,8 @@ public class CollisionExplosionController : MonoBehaviour
     //Set color and position of explosion
     public void Initialize(Vector3 pos, Color col)
     {
-        Transform t = GetComponent<Transform>();
         // This sets localPosition, so pos is relative to the parent transform.
-        t.localPosition = pos;
+        GetComponent<Transform>().localPosition = pos;
 
         // Writes to a MainModule apply to its particle system. Reassigning main to the wave's
         // module tints the wave as well.

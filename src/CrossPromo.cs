@@ -42,8 +42,7 @@ public class CrossPromo : Singleton<CrossPromo>
     {
         // Strips everything except word characters, so bundle ID plus URL can serve as a file name
         // and a PlayerPrefs key. Slashes, dots and colons of the URL are dropped.
-        Regex rgx = new Regex("[^\\w\\d]");
-        return rgx.Replace(str, string.Empty);
+        return new Regex("[^\\w\\d]").Replace(str, string.Empty);
     }
 
     public static void Initialize()

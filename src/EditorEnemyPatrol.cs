@@ -72,8 +72,7 @@ public class EditorEnemyPatrol : MonoBehaviour
 
     public void ActivateInput(bool bActivate)
     {
-        var collider = m_inputCollider.GetComponent<BoxCollider2D>();
-        collider.enabled = bActivate;
+        m_inputCollider.GetComponent<BoxCollider2D>().enabled = bActivate;
     }
 
     public int GetStartPoint()
@@ -163,7 +162,7 @@ public class EditorEnemyPatrol : MonoBehaviour
 
         // A route whose first and last tiles match is a closed loop; any other route runs back and
         // forth.
-        m_bLoopable = m_moves[0] == m_moves[m_moves.Count - 1] ? true : false;
+        m_bLoopable = m_moves[0] == m_moves[m_moves.Count - 1];
 
         m_actualHeadTransform.DOMove(m_moves[m_nCurrentMove].transform.position, MelriNor.Constants.TIP_MOVEMENT_DURATION);
     }

@@ -522,8 +522,7 @@ public class EditorMap : Singleton<EditorMap>
         {
             if (m_mapTiles[i].IsHeadTile())
             {
-                EditorHead head = m_tileConfig.CreateEditorHead(nHeadID++, m_mapTiles[i], transform);
-                m_editorHeads.Add(head);
+                m_editorHeads.Add(m_tileConfig.CreateEditorHead(nHeadID++, m_mapTiles[i], transform));
             }
         }
 

@@ -85,14 +85,12 @@ public class EditorTile : MonoBehaviour
 
                 // Subclasses override RefreshVisual, so the replacement does not replace itself
                 // again.
-                EditorTile tileTarget = s_tileConfigContainer.CreateEditorTargetTile(m_nId, this, TileType.Target);
-                s_onChangeTile(this, tileTarget);
+                s_onChangeTile(this, s_tileConfigContainer.CreateEditorTargetTile(m_nId, this, TileType.Target));
                 break;
             case TileType.Teleport:
                 m_tileSprite.gameObject.SetActive(false);
 
-                EditorTile tileTeleport = s_tileConfigContainer.CreateEditorTeleportTile(m_nId, this, TileType.Teleport);
-                s_onChangeTile(this, tileTeleport);
+                s_onChangeTile(this, s_tileConfigContainer.CreateEditorTeleportTile(m_nId, this, TileType.Teleport));
                 break;
             case TileType.Start:
                 m_iconSprite.gameObject.SetActive(false);

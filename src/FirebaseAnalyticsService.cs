@@ -99,12 +99,12 @@ public class FirebaseAnalyticsService : IAnalyticsService
             }
             if (parameter.m_value is int nVal)
             {
-                firebaseParameters[i] = new Parameter(parameter.m_strName, (long)nVal);
+                firebaseParameters[i] = new Parameter(parameter.m_strName, nVal);
                 continue;
             }
             if (parameter.m_value is float fVal)
             {
-                firebaseParameters[i] = new Parameter(parameter.m_strName, (double)fVal);
+                firebaseParameters[i] = new Parameter(parameter.m_strName, fVal);
                 continue;
             }
         }

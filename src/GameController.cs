@@ -428,7 +428,7 @@ public class GameController : Singleton<GameController>
 			case eGameState.ePlaying:
 				{
 					m_eState = eGameState.eFailed;
-					StartCoroutine(WaitAndFailLevel(head.gameObject, bIsBomb));
+					StartCoroutine(WaitAndFailLevel(head, bIsBomb));
 				}
 				break;
 		}
@@ -615,7 +615,7 @@ public class GameController : Singleton<GameController>
 							if (WindowManager.StaticHideTopMostWindow() == false)
 								WindowFactory.CreateAndShowMessageWindow("QUIT_MESSAGE", true, true, null, null, GoToPackagesMenu);
 						}
-						else if (((MessageWindow)window).m_messageText.m_strKey != "QUIT_MESSAGE")
+						else if (window.m_messageText.m_strKey != "QUIT_MESSAGE")
 							WindowManager.StaticHideTopMostWindow();
 					}
 					break;

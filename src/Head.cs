@@ -444,7 +444,7 @@ public class Head : MonoBehaviour
         inputTransform.localScale = new Vector3(0f, 0f, 0f);
 
 		m_spawnSequence.Append(m_baseBall.DOFade(1f, Constants.BUBBLY_SPAWN_DURATION * 0.2f).SetEase(Ease.Linear));
-        m_spawnSequence.Append(inputTransform.DOPunchScale(new Vector3(1f * 0.2f, 1f * 0.2f, 1f * 0.2f), Constants.BUBBLY_SPAWN_DURATION * 0.8f, 10, 1f));
+        m_spawnSequence.Append(inputTransform.DOPunchScale(new Vector3(0.2f, 0.2f, 0.2f), Constants.BUBBLY_SPAWN_DURATION * 0.8f, 10, 1f));
         // Inserted at time 0, so the grow and the glow fade run alongside the ball fade; the punch
         // follows afterwards.
         m_spawnSequence.Insert(0f, inputTransform.DOScale(1f, Constants.BUBBLY_SPAWN_DURATION * 0.2f));

@@ -273,9 +273,7 @@ public class MapController : Singleton<MapController>
 
         for (int i = m_mapTiles.Count - 1; i >= 0; i--)
         {
-            TileController currentController = m_mapTiles[i];
-
-            Destroy(currentController.gameObject);
+            Destroy(m_mapTiles[i].gameObject);
             m_mapTiles.RemoveAt(i);
         }
 
@@ -499,7 +497,7 @@ public class MapController : Singleton<MapController>
         {
             foreach (EnemyPatrol dogHead in m_dogHeads)
             {
-                eEnemyState resultState = dogHead.OnMoveTo(newHead, previousHead, head, bUndo.first ? false : true);
+                eEnemyState resultState = dogHead.OnMoveTo(newHead, previousHead, head, !bUndo.first);
 
                 if (resultState == eEnemyState.eCrashed)
                 {

@@ -78,7 +78,7 @@ public static class RemoteConfig
 	public static int GetInt(string key, int defaultValue = 0)
 	{
 		// The long is cast to int, so remote values outside the int range wrap around.
-		return (int)GetLong(key, (long)defaultValue);
+		return (int)GetLong(key, defaultValue);
 	}
 
 	public static long GetLong(string key, long defaultValue = 0L)
@@ -123,7 +123,7 @@ public static class RemoteConfig
 
 	public static float GetFloat(string key, float defaultValue = 0f)
 	{
-		return (float)GetDouble(key, (double)defaultValue);
+		return (float)GetDouble(key, defaultValue);
 	}
 
 	public static double GetDouble(string key, double defaultValue = 0.0)

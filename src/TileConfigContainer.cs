@@ -492,8 +492,7 @@ public class TileConfigContainer : ScriptableObject
 
     public HintElement CreateHintHead(Transform parent)
     {
-        HintElement hint = Instantiate(m_hintPrefab, parent);
-        return hint;
+        return Instantiate(m_hintPrefab, parent);
     }
 
     /// <summary>

@@ -124,7 +124,7 @@ public class TileController : MonoBehaviour {
 		}
 		m_winTransform.DOKill();
 		m_winSprite.DOKill();
-		m_winTransform.transform.localScale = Vector3.one;
+		m_winTransform.localScale = Vector3.one;
 
 		// The win flash grows to 2.5 times its size while it fades out. The tile switches to the
 		// complete sprite only when the fade finishes.

@@ -18,8 +18,7 @@ public class TileHeartController : TileController {
 	public override void Initialize(TileTypeConfig config, FireballElement fireball, Point2D pos, int nId, int nExplodeTime = -1) {
 		base.Initialize(config, fireball, pos, nId, -1);
 
-		var tileTransform = m_tileSprite.transform;
-		tileTransform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+		m_tileSprite.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 
 		var tileColor = m_tileSprite.color;
 		tileColor.a = 1.0f;
