@@ -6,14 +6,14 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 7: the level editor (EditorMap) run through the start program's editor scene and its typed
+/// The level editor (EditorMap) run through the start program's editor scene and its typed
 /// `set`, `call`, `load`, taps and drags. Grids are 3 x 3: tile (x, y) is at ((x - 1) * 1.15, (y - 1) * 1.15).
 /// </summary>
 public class EditorTests
 {
 	const string c_strMap = "EditorBoard/EditorMap/";
 
-	// ------------- The jobs, through the editor scene -------------
+	// ------------- Editing through the editor scene -------------
 
 	[Fact]
 	public void ClicksCycleTileTypesBothWaysAndSwapHeartAndTeleportTilesInPlace()
@@ -219,7 +219,7 @@ public class EditorTests
 		}
 	}
 
-	// ------------- The rules they rest on -------------
+	// ------------- Patrol stepping -------------
 
 	[Fact]
 	public void PatrolsStepRoundLoopsAndBackAndForth()

@@ -5,7 +5,7 @@ using Xunit;
 using static Session;
 
 /// <summary>
-/// Play, undo and obstacles (issue 5, items 1 to 3) on the shipped levels, through the scene that
+/// Play, undo and obstacles on the shipped levels, through the scene that
 /// the start program builds and its typed commands. Tiles are named by index, x * height + y.
 /// </summary>
 public class GameplayTests
@@ -48,7 +48,7 @@ public class GameplayTests
 	static float Trail(string tile) => Host.AllObjects().Single(go => go.name == tile)
 		.GetComponentsInChildren<TileConnection>().Where(c => !c.isDogTrajectory).Select(c => c.m_spriteRenderer.size.y).DefaultIfEmpty(0f).Max();
 
-	// ------------- The jobs -------------
+	// ------------- Play, undo and obstacles -------------
 
 	[Fact]
 	public void PlayLightsTilesAndTheLastHeartWinsAndIsSaved()

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: the packages and level menus, Escape, and GameController's navigation states.</summary>
+/// <summary>The packages and level menus, Escape, and GameController's navigation states.</summary>
 public class MenuTests
 {
 	const string WIN_LEVEL_1 = "drag -1.15 -1.15 0 -1.15 1.15 -1.15 1.15 0 1.15 1.15 0 1.15 -1.15 1.15";

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
 
-/// <summary>Issue 5, items 4 and 5: hints, and progress from the score window (next, interstitial,
+/// <summary>Hints, and progress from the score window (next, interstitial,
 /// rate, next package, end of game, replay, daily reward).</summary>
 public class ProgressTests
 {
@@ -30,9 +30,7 @@ public class ProgressTests
 
 	static Session FirstLaunch()
 	{
-		Session s = new Session().Start();
-		s.Run("click Accept", "wait 1.5", "click Close");
-		return s;
+		return new Session().Start().Run("click Accept", "wait 1.5", "click Close");
 	}
 
 	static string Finger(Session s) => s.Show().First(l => l.StartsWith("Board/Map/Hint(Clone)/Root/Finger"));

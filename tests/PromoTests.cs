@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 8, items 4 to 6: cross-promotion, localization, Facebook and dynamic links.</summary>
+/// <summary>Cross-promotion, localization, Facebook and dynamic links.</summary>
 public class PromoTests
 {
 	// ------------- Cross-promotion -------------

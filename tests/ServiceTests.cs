@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>Issue 8, items 1, 2, 3, 7 and 8: save, analytics, remote config, purchases, skins and themes.</summary>
+/// <summary>Save, analytics, remote config, purchases, skins and themes.</summary>
 public class ServiceTests
 {
 	const string WIN_LEVEL_1 = "drag -1.15 -1.15 -1.15 0 -1.15 1.15 0 1.15 1.15 1.15 1.15 0 1.15 -1.15";
