@@ -178,8 +178,7 @@ namespace UnityEngine
 
 		static void PointerDown(Vector2 world, bool right)
 		{
-			GameObject go = HandlerAt<IPointerDownHandler>(world);
-			Execute<IPointerDownHandler>(go, h => h.OnPointerDown(Pointer(world, right)));
+			Execute<IPointerDownHandler>(HandlerAt<IPointerDownHandler>(world), h => h.OnPointerDown(Pointer(world, right)));
 		}
 
 		// The nearest hit's GameObject, or its nearest ancestor, that has an enabled component implementing T.

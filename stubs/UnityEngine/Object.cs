@@ -66,7 +66,7 @@ namespace UnityEngine
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (original is ScriptableObject so)
 			{
-				var copy = (ScriptableObject)ScriptableObject.CreateInstance(so.GetType());
+				var copy = ScriptableObject.CreateInstance(so.GetType());
 				var map = new Dictionary<object, object> { [so] = copy };
 				CopyFields(so, copy, map);
 				copy.name = so.name + "(Clone)";
