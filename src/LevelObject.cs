@@ -77,8 +77,8 @@ public class SerializedMoveData
         m_bUndo = moveData.m_bUndo;
         // Unity's object bool conversion treats destroyed tiles as null, and either way -1 is
         // stored to mean no teleport.
-        m_nTeleportDestination = moveData.m_teleportDestinationTile && moveData.m_teleportDestinationTile ? moveData.m_teleportDestinationTile.m_nId : -1;
-        m_nPreTeleportTile = moveData.m_preTeleportTile && moveData.m_preTeleportTile ? moveData.m_preTeleportTile.m_nId : -1;
+        m_nTeleportDestination = moveData.m_teleportDestinationTile ? moveData.m_teleportDestinationTile.m_nId : -1;
+        m_nPreTeleportTile = moveData.m_preTeleportTile ? moveData.m_preTeleportTile.m_nId : -1;
     }
 }
 

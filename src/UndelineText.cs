@@ -70,7 +70,7 @@ public class UndelineText : MonoBehaviour
 			m_nUnderlineEnd = chars.Length - 1;
 		}
 
-		float nDiv = 17f;
+		float fDiv = 17f;
 
 		UILineInfo[] lines = m_textGenerator.GetLinesArray();
 
@@ -84,11 +84,11 @@ public class UndelineText : MonoBehaviour
 		Canvas parentCanvas = gameObject.GetComponentInParent<Canvas>();
 		// cursorPos is in pixels; dividing by scaleFactor gives canvas units, e.g. x 200 at scale
 		// 2 becomes 100.
-		float canvasScaler = 1 / parentCanvas.scaleFactor;
+		float fPixelsToCanvas = 1 / parentCanvas.scaleFactor;
 
-		m_lineRectTransform.anchoredPosition = new Vector2(canvasScaler * (chars[m_nUnderlineStart].cursorPos.x + chars[m_nUnderlineEnd].cursorPos.x) / 2, canvasScaler * (chars[m_nUnderlineStart].cursorPos.y - height / 1));
-		m_lineRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, canvasScaler * Mathf.Abs(chars[m_nUnderlineStart].cursorPos.x - chars[m_nUnderlineEnd].cursorPos.x));
+		m_lineRectTransform.anchoredPosition = new Vector2(fPixelsToCanvas * (chars[m_nUnderlineStart].cursorPos.x + chars[m_nUnderlineEnd].cursorPos.x) / 2, fPixelsToCanvas * (chars[m_nUnderlineStart].cursorPos.y - height));
+		m_lineRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, fPixelsToCanvas * Mathf.Abs(chars[m_nUnderlineStart].cursorPos.x - chars[m_nUnderlineEnd].cursorPos.x));
 		// Thickness is a seventeenth of the line height: 34 gives 2.
-		m_lineRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height / nDiv);
+		m_lineRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height / fDiv);
 	}
 }
