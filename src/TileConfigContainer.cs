@@ -228,7 +228,7 @@ public class TileConfigContainer : ScriptableObject
     {
         float fTilesScale = Mathf.Min(1f, 1f - (mapSizeX - c_nThresholdMapSize) * m_fDescreaseByUnit);
         // Step between tile centres is 1.15 scaled tile sizes, leaving a gap of 15% of a tile.
-        float fPositionX = tile.GetSize()*fTilesScale*1.15f;
+        float fTileStep = tile.GetSize()*fTilesScale*1.15f;
         // Integer halving centres odd sizes exactly, and even sizes take the extra 0.5 below. With
         // 4 columns the offset is 1, so x 0..3 gives -1.5, -0.5, 0.5, 1.5 steps. With 5 columns
         // the offset is 2, so x 0..4 gives -2..2.
@@ -239,22 +239,22 @@ public class TileConfigContainer : ScriptableObject
         {
             if (mapSizeY % 2 == 0)
             {
-                tile.transform.localPosition = new Vector2((position.x - nOffsetX - 0.5f ) * fPositionX, (position.y - nOffsetY - 0.5f) * fPositionX);
+                tile.transform.localPosition = new Vector2((position.x - nOffsetX - 0.5f ) * fTileStep, (position.y - nOffsetY - 0.5f) * fTileStep);
             }
             else
             {
-                tile.transform.localPosition = new Vector2((position.x - nOffsetX - 0.5f) * fPositionX, (position.y - nOffsetY) * fPositionX);
+                tile.transform.localPosition = new Vector2((position.x - nOffsetX - 0.5f) * fTileStep, (position.y - nOffsetY) * fTileStep);
             }
         }
         else
         {
             if (mapSizeY % 2 == 0)
             {
-                tile.transform.localPosition = new Vector2((position.x - nOffsetX) * fPositionX, (position.y - nOffsetY - 0.5f) * fPositionX);
+                tile.transform.localPosition = new Vector2((position.x - nOffsetX) * fTileStep, (position.y - nOffsetY - 0.5f) * fTileStep);
             }
             else
             {
-                tile.transform.localPosition = new Vector2((position.x - nOffsetX) * fPositionX, (position.y - nOffsetY) * fPositionX);
+                tile.transform.localPosition = new Vector2((position.x - nOffsetX) * fTileStep, (position.y - nOffsetY) * fTileStep);
             }
         }
         
@@ -272,7 +272,7 @@ public class TileConfigContainer : ScriptableObject
     private void SetupTile(TileController tile, Point2D position, int mapSizeX, int mapSizeY)
     {
         float fTilesScale = Mathf.Min(1f, 1f - (mapSizeX - c_nThresholdMapSize) * m_fDescreaseByUnit);
-        float fPositionX = tile.GetSize() * fTilesScale * 1.15f;
+        float fTileStep = tile.GetSize() * fTilesScale * 1.15f;
         int nOffsetX = (mapSizeX - 1) / 2;
         int nOffsetY = (mapSizeY - 1) / 2;
         if (mapSizeX % 2 == 0)
@@ -280,22 +280,22 @@ public class TileConfigContainer : ScriptableObject
 
             if (mapSizeY % 2 == 0)
             {
-                tile.transform.localPosition = new Vector2((position.x - nOffsetX - 0.5f) * fPositionX, (position.y - nOffsetY - 0.5f) * fPositionX);
+                tile.transform.localPosition = new Vector2((position.x - nOffsetX - 0.5f) * fTileStep, (position.y - nOffsetY - 0.5f) * fTileStep);
             }
             else
             {
-                tile.transform.localPosition = new Vector2((position.x - nOffsetX - 0.5f) * fPositionX, (position.y - nOffsetY) * fPositionX);
+                tile.transform.localPosition = new Vector2((position.x - nOffsetX - 0.5f) * fTileStep, (position.y - nOffsetY) * fTileStep);
             }
         }
         else
         {
             if (mapSizeY % 2 == 0)
             {
-                tile.transform.localPosition = new Vector2((position.x - nOffsetX) * fPositionX, (position.y - nOffsetY - 0.5f) * fPositionX);
+                tile.transform.localPosition = new Vector2((position.x - nOffsetX) * fTileStep, (position.y - nOffsetY - 0.5f) * fTileStep);
             }
             else
             {
-                tile.transform.localPosition = new Vector2((position.x - nOffsetX) * fPositionX, (position.y - nOffsetY) * fPositionX);
+                tile.transform.localPosition = new Vector2((position.x - nOffsetX) * fTileStep, (position.y - nOffsetY) * fTileStep);
             }
         }
 
